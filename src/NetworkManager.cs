@@ -194,7 +194,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
         {
             if (this.IsError(_error) || string.IsNullOrEmpty(_json))
             {
-                DataManager.Instance.SetLoginState(_isAutoLoginState: false, _isGuestState: false, _isNeedNick: false);
+                DataManager.Instance.SetLoginState(false, false, false);
                 Bratara.GameManager.Instance.Notify<UITitle>(UITitle.kNOTIFY.LoginFailur);
                 return;
             }
@@ -202,7 +202,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
             if (Bratara.GameManager.Instance.HasKey<UIGuestLoginPopup>())
                 Bratara.GameManager.Instance.Pop<UIGuestLoginPopup>();
 
-            DataManager.Instance.SetAutoLogin(_bAuto: true, _loginType: m_LoginType);
+            DataManager.Instance.SetAutoLogin(true, m_LoginType);
             DataManager.Instance.SetUserData(_json);
             if (this.CheckMailServer())
                 return;
@@ -1248,7 +1248,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
 
     private void SignOut()
     {
-        DataManager.Instance.SetLoginState(_isAutoLoginState: false, _isGuestState: false, _isNeedNick: false);
+        DataManager.Instance.SetLoginState(false, false, false);
         Bratara.FirebaseManager.Instance.SignOut();
         var manager = Bratara.UtilManager.Instance.FindObject<Initialization>(kTAG.Initialization.ToString());
         manager.RestartGame();
@@ -1383,6 +1383,6 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
     public long GetCurrentUTCTime()
     {
         var tick = Bratara.GameManager.Instance.GetTick();
-        return Bratara.UtilManager.Instance.ParseToLocalTime(this.ServerTime).AddSeconds(tick).ParseToEpoch();
+        return Bratara.ExtensionManager.ParseToEpoch(Bratara.UtilManager.Instance.ParseToLocalTime(this.ServerTime).AddSeconds(tick));
     }
 }

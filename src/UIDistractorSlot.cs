@@ -214,7 +214,7 @@ public sealed class UIDistractorSlot : H5Object
 
         SingletonGameObject<GameManager>.Instance.Notify<UIAsset>(UIAsset.kNOTIFY.UpdateRuby);
 
-        SingletonObject<AnalyticsManager>.Instance.LogEventBuyChoice();
+        SingletonObject<AnalyticsManager>.Instance.LogEventBuyChoice(false);
 
         // TARGET 0 advances right after purchase; any other target reports the special-choice
         // achievement and redraws the slot so the owned item hides the buy button, leaving the
@@ -274,7 +274,7 @@ public sealed class UIDistractorSlot : H5Object
     {
         // Hint use is logged only while the script plays and the hint marker is off.
         if (SingletonGameObject<ScriptManager>.Instance.IsPlay() == true && m_SpriteHint.enabled == false)
-            SingletonObject<AnalyticsManager>.Instance.LogEventUseHint();
+            SingletonObject<AnalyticsManager>.Instance.LogEventUseHint(false);
  
         SingletonGameObject<ScriptManager>.Instance.MoveToNext( m_SelectData.INDEX);
         SingletonGameObject<GameManager>.Instance.Hide<UIDistractor>();
@@ -302,7 +302,7 @@ public sealed class UIDistractorSlot : H5Object
 
         if (m_SelectData.VALUE == 15)
         {
-            int nSuccess = SingletonObject<PreferenceManager>.Instance.LoadInt(kLOCAL_DATA.SuccessDistractor);
+            int nSuccess = SingletonObject<PreferenceManager>.Instance.LoadInt(kLOCAL_DATA.SuccessDistractor, 0);
             
             // The first success sets the count to 1; the next ones go 2, 3, and the achievement is
             // reported exactly on reaching 3, not after.
@@ -323,7 +323,7 @@ public sealed class UIDistractorSlot : H5Object
         }
         else
         {
-            int nFailure = SingletonObject<PreferenceManager>.Instance.LoadInt(kLOCAL_DATA.FailurDistractor);
+            int nFailure = SingletonObject<PreferenceManager>.Instance.LoadInt(kLOCAL_DATA.FailurDistractor, 0);
 
             if (nFailure == 0)
             {

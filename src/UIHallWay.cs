@@ -371,7 +371,7 @@ public sealed class UIHallWay : H5Layer
 
                     SingletonGameObject<AdmobManager>.Instance.ShowReward(kAD.QuestReduction, (_state) =>
                     {
-                        if (_state == AdmobManager.kSTATE.FAIL)
+                        if (_state == AdmobManager.kSTATE.NotLoaded)
                         {
                             SingletonGameObject<PoolManager>.Instance.Pop<UIToast>().Show(600188);
                             return;

@@ -140,7 +140,7 @@ public sealed class UIHallwayChange : H5Layer
 
         SingletonGameObject<AdmobManager>.Instance.ShowReward(kAD.QuestChange, (_state) =>
         {
-            if (_state == AdmobManager.kSTATE.FAIL)
+            if (_state == AdmobManager.kSTATE.NotLoaded)
             {
                 SingletonGameObject<PoolManager>.Instance.Pop<UIToast>().Show(600188);
                 return;

@@ -450,7 +450,7 @@ public sealed class UILobby : H5Layer
 
             if (false == SingletonGameObject<ScriptManager>.Instance.IsPlay())
             {
-                var t_NotifyType = _type == kSCENE_TYPE.Wardrobe ? UILobbyCharacter.kNOTIFY.ChangeWardrobeChar : UILobbyCharacter.kNOTIFY.ChnageLobbyChar;
+                var t_NotifyType = _type == kSCENE_TYPE.Wardrobe ? UILobbyCharacter.kNOTIFY.EnableSharedButton : UILobbyCharacter.kNOTIFY.DisableSharedButton;
                 SingletonGameObject<GameManager>.Instance.Notify<UILobbyCharacter>(t_NotifyType);
             }
 
@@ -513,7 +513,7 @@ public sealed class UILobby : H5Layer
                 break;
         }
 
-        if (episodeType == ScriptManager.kEPISODE_TYPE.Downtown)
+        if (episodeType == ScriptManager.kEPISODE_TYPE.Prologue)
         {
             m_LabelOfEpisodeNo.enabled = true;
             m_LabelOfEpisodeNo.text = SingletonGameObject<TextManager>.Instance.GetText(600064);
@@ -573,7 +573,7 @@ public sealed class UILobby : H5Layer
 
         if(type == ScriptManager.kEPISODE_TYPE.Episode ||
             type == ScriptManager.kEPISODE_TYPE.Critical ||
-            type == ScriptManager.kEPISODE_TYPE.Downtown)
+            type == ScriptManager.kEPISODE_TYPE.Prologue)
         {
             SingletonGameObject<ScriptManager>.Instance.StartEpisode();
         }
@@ -709,7 +709,7 @@ public sealed class UILobby : H5Layer
         // For memory choices the memory episode is prepared first, so the index read below belongs
         // to that memory and not to the spin-off prepared earlier.
         if(kNOTIFY.SelectedPlaySpinOff != _noti)
-            SingletonGameObject<ScriptManager>.Instance.PrepareEpisode(kNOTIFY.SelectedMemory1 == _noti ? ScriptManager.kEPISODE_TYPE.Memory1 : ScriptManager.kEPISODE_TYPE.Memory2);
+            SingletonGameObject<ScriptManager>.Instance.PrepareEpisode(kNOTIFY.SelectedMemory1 == _noti ? ScriptManager.kEPISODE_TYPE.Memory_01 : ScriptManager.kEPISODE_TYPE.Memory_02);
         
         int t_index = SingletonGameObject<ScriptManager>.Instance.GetCurrentSpinOffIndex();
 

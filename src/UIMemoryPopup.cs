@@ -71,7 +71,7 @@ public sealed class UIMemoryPopup : Bratara.H5Layer
     public override void Notify(System.Enum _value)
     {
         // Stored before Show so a later escape knows which mode is open.
-        m_Notify = _value.Parse<kNOTIFY>();
+        m_Notify = Bratara.ExtensionManager.Parse<kNOTIFY>(_value);
 
         switch (m_Notify)
         {
@@ -98,19 +98,19 @@ public sealed class UIMemoryPopup : Bratara.H5Layer
         // leaves the previous message.
         switch (charCode)
         {
-            case (int)kCHAR_CODE.SHIEL:
+            case (int)kCHAR_CODE.CHAR_101:
                 m_LabelMessage.text = Bratara.SingletonGameObject<TextManager>.Instance.GetRandomText(600137, 600146);
                 break;
-            case (int)kCHAR_CODE.LIZ:
+            case (int)kCHAR_CODE.CHAR_102:
                 m_LabelMessage.text = Bratara.SingletonGameObject<TextManager>.Instance.GetRandomText(600147, 600156);
                 break;
-            case (int)kCHAR_CODE.LUCIA:
+            case (int)kCHAR_CODE.CHAR_103:
                 m_LabelMessage.text = Bratara.SingletonGameObject<TextManager>.Instance.GetRandomText(600157, 600166);
                 break;
-            case (int)kCHAR_CODE.TIA:
+            case (int)kCHAR_CODE.CHAR_104:
                 m_LabelMessage.text = Bratara.SingletonGameObject<TextManager>.Instance.GetRandomText(600167, 600176);
                 break;
-            case (int)kCHAR_CODE.NATA:
+            case (int)kCHAR_CODE.CHAR_105:
                 m_LabelMessage.text = Bratara.SingletonGameObject<TextManager>.Instance.GetRandomText(600177, 600186);
                 break;
         }

@@ -141,7 +141,7 @@ public sealed class UIShop : H5Layer
     /// </summary>
     private void UpdateLimitedAdCount()
     {
-        string uniqueKey = Constants.kIVALUE_DAILY_ADS_COUNT;
+        int uniqueKey = Constants.kIVALUE_DAILY_ADS_COUNT;
         int count = SingletonObject<DataManager>.Instance.GetIValue(uniqueKey);
         int ad = SingletonObject<DataManager>.Instance.GetGameData().LIMITED_AD_VIEW;
 
@@ -222,7 +222,7 @@ public sealed class UIShop : H5Layer
 
     public void OnBtnShowAds()
     {
-        string uniqueKey = Constants.kIVALUE_DAILY_ADS_COUNT;
+        int uniqueKey = Constants.kIVALUE_DAILY_ADS_COUNT;
         int count = SingletonObject<DataManager>.Instance.GetIValue(uniqueKey);
         int ad = SingletonObject<DataManager>.Instance.GetGameData().LIMITED_AD_VIEW;
 
@@ -236,7 +236,7 @@ public sealed class UIShop : H5Layer
 
         SingletonGameObject<AdmobManager>.Instance.ShowReward(kAD.GetRuby, (_state) =>
         {
-            if (_state == AdmobManager.kSTATE.FAILURE)
+            if (_state == AdmobManager.kSTATE.NotLoaded)
             {
                 SingletonGameObject<PoolManager>.Instance.Pop<UIToast>().Show(600188);
                 return;
@@ -252,7 +252,7 @@ public sealed class UIShop : H5Layer
     /// </summary>
     private void CompleteViewAds()
     {
-        string uniqueKey = Constants.kIVALUE_ADS_REWARD_RUBY;
+        int uniqueKey = Constants.kIVALUE_ADS_REWARD_RUBY;
         int ruby = SingletonObject<DataManager>.Instance.GetIValue(uniqueKey);
 
         SingletonObject<NetworkManager>.Instance.ReqAdReward(5001, ruby, () =>

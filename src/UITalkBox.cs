@@ -76,7 +76,7 @@ public sealed class UITalkBox : Bratara.H5Layer
 
         // Auto buttons and the log only appear during a script that is not the title. On the
         // title, Skip is offered only once at least one ending has been recorded.
-        if (ScriptManager.Instance.IsPlay() && ScriptManager.Instance.GetCurrentType() != ScriptManager.kTYPE.Title)
+        if (ScriptManager.Instance.IsPlay() && ScriptManager.Instance.GetCurrentType() != ScriptManager.kEPISODE_TYPE.Prologue)
         {
             bool bAuto = ScriptManager.Instance.IsAuto();
             m_RootOfAutoButton.SetActive(bAuto);
@@ -92,7 +92,7 @@ public sealed class UITalkBox : Bratara.H5Layer
 
             m_RootOfLog.SetActive(false);
 
-            if (ScriptManager.Instance.GetCurrentType() == ScriptManager.kTYPE.Title && DataManager.Instance.GetGameData().ENDING_LIST.Count != 0)
+            if (ScriptManager.Instance.GetCurrentType() == ScriptManager.kEPISODE_TYPE.Prologue && DataManager.Instance.GetGameData().ENDING_LIST.Count != 0)
             {
                 m_RootOfSkip.SetActive(true);
             }

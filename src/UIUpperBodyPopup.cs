@@ -121,7 +121,7 @@ public sealed class UIUpperBodyPopup : Bratara.H5Layer
         // hides it when done.
         Bratara.SingletonGameObject<Bratara.AdmobManager>.Instance.ShowReward(kAD.FreeHint, (Bratara.AdmobManager.kSTATE _state) =>
         {
-            if (_state == Bratara.AdmobManager.kSTATE.FAIL)
+            if (_state == Bratara.AdmobManager.kSTATE.NotLoaded)
             {
                 Bratara.SingletonGameObject<Bratara.PoolManager>.Instance.Pop<Bratara.UIToast>().Show(600188);
                 return;

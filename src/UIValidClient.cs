@@ -226,7 +226,7 @@ public sealed class UIValidClient : H5Layer
             }
 
             // 성공시 다운로드 번들데이터 확인.
-            if (_result == H5LocalBundleManager.kRESULT_TYPE.Success)
+            if (_result == H5LocalBundleManager.kRESULT_TYPE.None)
             {
                 m_bDownloadProgress = false;
                 m_nCurProgressIndex = 1;
@@ -273,7 +273,7 @@ public sealed class UIValidClient : H5Layer
             }
 
             // 성공시 다운로드 번들데이터 확인.
-            if (_result == H5BundleManager.kRESULT_TYPE.Success)
+            if (_result == H5BundleManager.kRESULT_TYPE.None)
             {
                 m_RootOfProgress.SetActive(true);
                 m_bDownloadProgress = false;

@@ -26,6 +26,7 @@ public class COUPON_DATA {
     /// should treat null and empty the same way.
     /// </summary>
     public List<ITEM_DATA> REWARD;
+    public enum kTYPE { None = 0 }
 } // end of class COUPON_DATA
 } // end of namespace Bratara
 

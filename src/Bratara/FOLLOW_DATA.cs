@@ -8,9 +8,9 @@ namespace Bratara
 		/// Field names follow the JSON keys, so they must not be renamed.
 		/// </summary>
 		public	List<string>	ids					=	null;
-		public	int				next_cursor			=	0;
+		public	long			next_cursor			=	0;
 		public	string			next_cursor_str		=	null;
-		public	int				precious_cursor		=	0;
+		public	long			previous_cursor		=	0;
 		public	string			previous_cursor_str	=	null;
 	}
 }

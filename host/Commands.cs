@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Bratara;
+
+/// <summary>
+/// The typed commands of the host: what a user's fingers and eyes do on the device.
+/// </summary>
+public static class Commands
+{
+	public static bool Quit { get; private set; }
+
+	public static void Tick ()
+	{
+		Player.Frame ();
+		System.Threading.Thread.Sleep (16);
+	}
+
+	public static string Execute (string _line)
+	{
+		string[] words = _line.Trim ().Split (' ', 4, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return string.Empty;
+		}
+
+		switch (words[0])
+		{
+		case "tap":
+			return Tap (words.Length > 1 ? words[1] : string.Empty);
+		case "click":
+			return words.Length < 3 ? "usage: click SCREEN METHOD [ARG]" : Click (words[1], words[2], words.Length > 3 ? words[3] : null);
+		case "key":
+			if (words.Length < 2 || words[1] != "escape")
+			{
+				return "usage: key escape";
+			}
+			Player.PressKey (KeyCode.Escape);
+			return "ok";
+		case "wait":
+			float seconds;
+			if (words.Length < 2 || !float.TryParse (words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+			{
+				return "usage: wait SECONDS";
+			}
+			DateTime end = DateTime.Now.AddSeconds (seconds);
+			while (DateTime.Now < end)
+			{
+				Tick ();
+			}
+			return "ok";
+		case "screen":
+			return Screen ();
+		case "quit":
+			Quit = true;
+			return "bye";
+		}
+
+		return "unknown command: " + words[0];
+	}
+
+	private static string Tap (string _name)
+	{
+		GameObject target = Objects ().FirstOrDefault (_obj => _obj.name == _name && _obj.activeInHierarchy);
+		if (target == null)
+		{
+			return "no active object " + _name;
+		}
+
+		Player.Tap (target);
+		return "ok";
+	}
+
+	private static string Click (string _screen, string _method, string _arg)
+	{
+		int index = 0;
+		int mark = _screen.IndexOf ('#');
+		if (mark >= 0)
+		{
+			index = int.Parse (_screen.Substring (mark + 1));
+			_screen = _screen.Substring (0, mark);
+		}
+
+		MonoBehaviour[] targets = Components<MonoBehaviour> ().Where (_c => _c.GetType ().Name == _screen && _c.gameObject.activeInHierarchy).ToArray ();
+		if (index >= targets.Length)
+		{
+			return "no active " + _screen + (mark >= 0 ? "#" + index : string.Empty);
+		}
+
+		MethodInfo method = targets[index].GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public).FirstOrDefault (_m => _m.Name == _method && _m.GetParameters ().Length == (_arg == null ? 0 : 1));
+		if (method == null)
+		{
+			return "no public method " + _screen + "." + _method;
+		}
+
+		object[] args = _arg == null ? new object[0] : new object[] { Convert.ChangeType (_arg, method.GetParameters ()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+		string result = "ok";
+		Player.Invoke (() =>
+		{
+			try
+			{
+				method.Invoke (targets[index], args);
+			}
+			catch (TargetInvocationException e)
+			{
+				result = e.InnerException.ToString ();
+			}
+		});
+		return result;
+	}
+
+	private static string Screen ()
+	{
+		StringBuilder stb = new StringBuilder ();
+		foreach (H5Layer layer in Components<H5Layer> ().Where (_l => _l.gameObject.activeInHierarchy).OrderByDescending (_l => _l.Depth))
+		{
+			stb.Append ("[").Append (layer.Depth).Append ("] ").Append (layer.GetType ().Name).AppendLine ();
+			foreach (UILabel label in layer.GetComponentsInChildren<UILabel> (false))
+			{
+				if (label.enabled && !string.IsNullOrEmpty (label.text))
+				{
+					stb.Append ("  label ").Append (label.name).Append (": ").AppendLine (label.text.Replace ("\n", " / "));
+				}
+			}
+			foreach (UISprite sprite in layer.GetComponentsInChildren<UISprite> (false))
+			{
+				if (sprite.enabled && !string.IsNullOrEmpty (sprite.spriteName))
+				{
+					stb.Append ("  sprite ").Append (sprite.name).Append (": ").AppendLine (sprite.spriteName);
+				}
+			}
+			foreach (Transform child in layer.GetComponentsInChildren<Transform> (false))
+			{
+				if (child.name.Contains ("Btn"))
+				{
+					stb.Append ("  button ").AppendLine (child.name);
+				}
+			}
+		}
+		return stb.ToString ().TrimEnd ();
+	}
+
+	private static IEnumerable<GameObject> Objects ()
+	{
+		return Components<Transform> ().Select (_t => _t.gameObject);
+	}
+
+	private static IEnumerable<T> Components<T> () where T : Component
+	{
+		foreach (string tag in new[] { kTAG.UIRoot.ToString (), kTAG.InputTouchObject.ToString () })
+		{
+			GameObject root = GameObject.FindWithTag (tag);
+			if (root == null)
+			{
+				continue;
+			}
+			foreach (T component in root.GetComponentsInChildren<T> (true))
+			{
+				yield return component;
+			}
+		}
+	}
+}

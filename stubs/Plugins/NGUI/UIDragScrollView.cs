@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIDragScrollView: a marker component with no behaviour.
+using UnityEngine;
+
+public class UIDragScrollView : MonoBehaviour
+{
+}

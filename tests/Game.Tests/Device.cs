@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Bratara;
+
+[assembly: Xunit.CollectionBehavior (DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh device for each test: the server stand-in (started once, on a free port), an empty
+/// persistent folder, the game's singletons gone as after a new start, and the scene of the host.
+/// </summary>
+public static class Device
+{
+	private static string s_Server;
+
+	public static void New (bool _keepData = false)
+	{
+		StartServer ();
+		if (!_keepData)
+		{
+			Environment.SetEnvironmentVariable ("GAME_PERSISTENT_DIR", Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N")));
+		}
+		Player.Reset ();
+		foreach (Type type in typeof (DataManager).Assembly.GetTypes ())
+		{
+			Type based = type.BaseType;
+			if (based != null && based.IsGenericType && based.GetGenericTypeDefinition () == typeof (SingletonObject<>))
+			{
+				based.GetField ("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
+			}
+		}
+	}
+
+	public static void Start (bool _keepData = false)
+	{
+		New (_keepData);
+		Player.Invoke (() => Scene.Build ());
+	}
+
+	/// <summary>
+	/// Boots a new device up to the title with its sign-in buttons.
+	/// </summary>
+	public static void Title ()
+	{
+		Start ();
+		Until (() => Find<UIPopup> () != null || Find<UITitle> () != null && Button ("m_BtnGuestLogin"));
+		if (Find<UIPopup> () != null)
+		{
+			Do ("click UIPopup OnBtnConfirm");
+		}
+		Until (() => Find<UIValidClient> () == null && Button ("m_BtnGuestLogin"), 30f);
+	}
+
+	public static string Do (string _command)
+	{
+		string result = Commands.Execute (_command);
+		Player.Frame ();
+		return result;
+	}
+
+	public static bool Until (Func<bool> _condition, float _seconds = 20f)
+	{
+		return Player.RunUntil (_condition, _seconds);
+	}
+
+	public static T Find<T> () where T : Component
+	{
+		GameObject root = GameObject.FindWithTag (kTAG.UIRoot.ToString ());
+		return root == null ? null : root.GetComponentsInChildren<T> (false).FirstOrDefault ();
+	}
+
+	public static bool Button (string _name)
+	{
+		GameObject root = GameObject.FindWithTag (kTAG.UIRoot.ToString ());
+		return root != null && root.GetComponentsInChildren<Transform> (false).Any (_t => _t.name == _name);
+	}
+
+	private static void StartServer ()
+	{
+		if (s_Server != null)
+		{
+			return;
+		}
+
+		TcpListener probe = new TcpListener (IPAddress.Loopback, 0);
+		probe.Start ();
+		int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+		probe.Stop ();
+
+		string data = Path.Combine (Path.GetTempPath (), "game-test-server-" + Guid.NewGuid ().ToString ("N"));
+		Thread server = new Thread (() => GameServer.Program.Main (new[] { port.ToString (), data }));
+		server.IsBackground = true;
+		server.Start ();
+		s_Server = "http://127.0.0.1:" + port;
+		Environment.SetEnvironmentVariable ("GAME_SERVER", s_Server);
+
+		using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient ())
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				try
+				{
+					client.GetStringAsync (s_Server + "/getServerTime").Wait ();
+					return;
+				}
+				catch (AggregateException)
+				{
+					Thread.Sleep (100);
+				}
+			}
+		}
+	}
+}
