@@ -34,6 +34,8 @@ public static class Commands
 			return Tap (words.Length > 1 ? words[1] : string.Empty);
 		case "click":
 			return words.Length < 3 ? "usage: click SCREEN METHOD [ARG]" : Click (words[1], words[2], words.Length > 3 ? words[3] : null);
+		case "type":
+			return words.Length < 3 ? "usage: type SCREEN LABEL [TEXT]" : Type (words[1], words[2], words.Length > 3 ? words[3] : string.Empty);
 		case "key":
 			if (words.Length < 2 || words[1] != "escape")
 			{
@@ -113,6 +115,19 @@ public static class Commands
 		return result;
 	}
 
+	private static string Type (string _screen, string _label, string _text)
+	{
+		MonoBehaviour screen = Components<MonoBehaviour> ().FirstOrDefault (_c => _c.GetType ().Name == _screen && _c.gameObject.activeInHierarchy);
+		UILabel label = screen == null ? null : screen.GetComponentsInChildren<UILabel> (false).FirstOrDefault (_l => _l.name == _label);
+		if (label == null)
+		{
+			return "no active input " + _screen + "." + _label;
+		}
+
+		label.text = _text;
+		return "ok";
+	}
+
 	private static string Screen ()
 	{
 		StringBuilder stb = new StringBuilder ();
@@ -135,7 +150,7 @@ public static class Commands
 			}
 			foreach (Transform child in layer.GetComponentsInChildren<Transform> (false))
 			{
-				if (child.name.Contains ("Btn"))
+				if (child.name.Contains ("Btn") || child.name.Contains ("Button"))
 				{
 					stb.Append ("  button ").AppendLine (child.name);
 				}
