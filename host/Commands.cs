@@ -131,9 +131,10 @@ public static class Commands
 	private static string Screen ()
 	{
 		StringBuilder stb = new StringBuilder ();
-		foreach (H5Layer layer in Components<H5Layer> ().Where (_l => _l.gameObject.activeInHierarchy).OrderByDescending (_l => _l.Depth))
+		foreach (UIPanel panel in Components<UIPanel> ().Where (_p => _p.gameObject.activeInHierarchy && _p.GetComponent<H5Object> () != null).OrderByDescending (_p => _p.depth))
 		{
-			stb.Append ("[").Append (layer.Depth).Append ("] ").Append (layer.GetType ().Name).AppendLine ();
+			H5Object layer = panel.GetComponent<H5Object> ();
+			stb.Append ("[").Append (panel.depth).Append ("] ").Append (layer.GetType ().Name).AppendLine ();
 			foreach (UILabel label in layer.GetComponentsInChildren<UILabel> (false))
 			{
 				if (label.enabled && !string.IsNullOrEmpty (label.text))
