@@ -43,6 +43,13 @@ public static class Commands
 			}
 			Player.PressKey (KeyCode.Escape);
 			return "ok";
+		case "focus":
+			if (words.Length < 2 || words[1] != "on" && words[1] != "off")
+			{
+				return "usage: focus on|off";
+			}
+			Player.Focus (words[1] == "on");
+			return "ok";
 		case "wait":
 			float seconds;
 			if (words.Length < 2 || !float.TryParse (words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
@@ -67,6 +74,12 @@ public static class Commands
 
 	private static string Tap (string _name)
 	{
+		if (_name.Length == 0)
+		{
+			Player.Tap (null);
+			return "ok";
+		}
+
 		GameObject target = Objects ().FirstOrDefault (_obj => _obj.name == _name && _obj.activeInHierarchy);
 		if (target == null)
 		{
@@ -94,6 +107,12 @@ public static class Commands
 		}
 
 		MethodInfo method = targets[index].GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public).FirstOrDefault (_m => _m.Name == _method && _m.GetParameters ().Length == (_arg == null ? 0 : 1));
+		if (method == null && _arg == null)
+		{
+			// No ARG for a method that takes a text: the text left empty (a form sent blank).
+			method = targets[index].GetType ().GetMethod (_method, new[] { typeof (string) });
+			_arg = string.Empty;
+		}
 		if (method == null)
 		{
 			return "no public method " + _screen + "." + _method;

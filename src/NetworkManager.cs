@@ -473,6 +473,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
         var packet = new Bratara.FBUpdateDBPacket(this.ResError, () =>
         {
             this.AddItem(_data.SELECT_CODE, 1000000);
+            this.AddItem((int)kITEM_CODE.Ruby, -_data.PRICE);
             _callback();
         });
 

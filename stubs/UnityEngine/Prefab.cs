@@ -131,6 +131,9 @@ namespace UnityEngine
 			HashSet<string> used = new HashSet<string>();
 			foreach (Component component in targets)
 				FillFields(component, _node, fields, used, gameObject, _events);
+			// "enabled": false: this object's own component starts disabled.
+			if (hasSpec && spec.TryGetProperty("enabled", out JsonElement enabled) && enabled.ValueKind == JsonValueKind.False && targets.Count > 0 && targets[0] is Behaviour behaviour)
+				behaviour.enabled = false;
 			if (fields.ValueKind == JsonValueKind.Object)
 			{
 				foreach (JsonProperty property in fields.EnumerateObject())

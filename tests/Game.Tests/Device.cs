@@ -17,6 +17,16 @@ using Bratara;
 public static class Device
 {
 	private static string s_Server;
+	private static StringWriter s_Log;
+	private static readonly System.Net.Http.HttpClient s_Http = new System.Net.Http.HttpClient ();
+
+	/// <summary>
+	/// What the game logged since the last New.
+	/// </summary>
+	public static string Log
+	{
+		get { return s_Log.ToString (); }
+	}
 
 	public static void New (bool _keepData = false)
 	{
@@ -25,6 +35,8 @@ public static class Device
 		{
 			Environment.SetEnvironmentVariable ("GAME_PERSISTENT_DIR", Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N")));
 		}
+		s_Log = new StringWriter ();
+		Console.SetOut (s_Log);
 		Player.Reset ();
 		foreach (Type type in typeof (DataManager).Assembly.GetTypes ())
 		{
@@ -56,10 +68,36 @@ public static class Device
 		Until (() => Find<UIValidClient> () == null && Button ("m_BtnGuestLogin"), 30f);
 	}
 
+	/// <summary>
+	/// A returning player in the lobby: a guest signs in, the user's node is patched on the server
+	/// (multi-path JSON, e.g. {"LAST_EPISODE_INDEX":1}), the app restarts (auto-login) and starts.
+	/// Returns the user id.
+	/// </summary>
+	public static string Lobby (string _patch)
+	{
+		Title ();
+		Do ("click UITitle OnBtnGuestLogin");
+		Until (() => Find<UIGuestLoginPopup> () != null);
+		Do ("click UIGuestLoginPopup OnBtnGuestLogin");
+		Xunit.Assert.True (Until (() => Find<UINotice> () != null));
+		string uid = FirebaseManager.Instance.GetUUID ();
+		s_Http.PatchAsync (s_Server + "/USERS/" + uid + ".json", new System.Net.Http.StringContent (_patch)).Result.EnsureSuccessStatusCode ();
+		Start (true);
+		Xunit.Assert.True (Until (() => Find<UINotice> () != null && Find<UINetworkProgress> () == null, 30f));
+		Do ("key escape");
+		Until (() => Button ("m_BtnStartGame"));
+		Do ("click UITitle OnBtnStart");
+		Xunit.Assert.True (Until (() => Find<UILobby> () != null));
+		return uid;
+	}
+
+	// Frames run far faster than real time here; the short sleep leaves the server time to answer
+	// before the game's own timeouts (counted in game time) run out.
 	public static string Do (string _command)
 	{
 		string result = Commands.Execute (_command);
 		Player.Frame ();
+		Thread.Sleep (5);
 		return result;
 	}
 
@@ -80,11 +118,30 @@ public static class Device
 		return root != null && root.GetComponentsInChildren<Transform> (false).Any (_t => _t.name == _name);
 	}
 
-	private static void StartServer ()
+	/// <summary>
+	/// The server's database node at that path (JSON), or, with a value, sets it first.
+	/// </summary>
+	public static System.Text.Json.Nodes.JsonNode Db (string _path, string _put = null)
+	{
+		StartServer ();
+		string url = s_Server + "/" + _path + ".json";
+		if (_put != null)
+		{
+			s_Http.PutAsync (url, new System.Net.Http.StringContent (_put)).Result.EnsureSuccessStatusCode ();
+		}
+		return System.Text.Json.Nodes.JsonNode.Parse (s_Http.GetStringAsync (url).Result);
+	}
+
+	private static void StartServer ([System.Runtime.CompilerServices.CallerFilePath] string _here = "")
 	{
 		if (s_Server != null)
 		{
 			return;
+		}
+
+		if (Environment.GetEnvironmentVariable ("GAME_ASSETS_DIR") == null)
+		{
+			Environment.SetEnvironmentVariable ("GAME_ASSETS_DIR", Path.GetFullPath (Path.Combine (Path.GetDirectoryName (_here), "../../Assets")));
 		}
 
 		TcpListener probe = new TcpListener (IPAddress.Loopback, 0);

@@ -1,6 +1,8 @@
-// Stand-in for Google Play Games: the local player signs in at once; achievements are kept as reported.
+// Stand-in for Google Play Games: the local player signs in at once; the game's achievements are kept as reported.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using SimpleJSON;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -129,8 +131,15 @@ namespace GooglePlayGames
 			_callback(true);
 		}
 
+		// The achievements defined for the game are the ids of its achievement table.
 		public void LoadAchievements(Action<IAchievement[]> _callback)
 		{
+			JSONArray table = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Editor Default Resources/BundleResources/Scripts/ACHIEVEMENT.json"))).AsArray;
+			for (int i = 0; i < table.Count; i++)
+			{
+				if (m_DicAchievement.ContainsKey(table[i]["CODE"].Value) == false)
+					m_DicAchievement.Add(table[i]["CODE"].Value, new PlayGamesAchievement { id = table[i]["CODE"].Value });
+			}
 			_callback(new List<PlayGamesAchievement>(m_DicAchievement.Values).ToArray());
 		}
 

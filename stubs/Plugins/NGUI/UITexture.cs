@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UITexture : UIWidget
 {
-	private Texture mTexture;
+	[SerializeField] private Texture mTexture;
 
 	public override Texture mainTexture
 	{
