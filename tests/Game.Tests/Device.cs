@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -69,20 +70,19 @@ public static class Device
 	}
 
 	/// <summary>
-	/// A returning player in the lobby: a guest signs in, the user's node is patched on the server
-	/// (multi-path JSON, e.g. {"LAST_EPISODE_INDEX":1}), the app restarts (auto-login) and starts.
-	/// Returns the user id.
+	/// A returning player in the lobby, in one boot: the user's node is made on the server and
+	/// patched (multi-path JSON, e.g. {"LAST_EPISODE_INDEX":1}), its id kept on the device as the
+	/// game keeps it, then the sign-in and the start. Returns the user id.
 	/// </summary>
 	public static string Lobby (string _patch)
 	{
 		Title ();
-		Do ("click UITitle OnBtnGuestLogin");
-		Until (() => Find<UIGuestLoginPopup> () != null);
-		Do ("click UIGuestLoginPopup OnBtnGuestLogin");
-		Xunit.Assert.True (Until (() => Find<UINotice> () != null));
-		string uid = FirebaseManager.Instance.GetUUID ();
+		string uid = Guid.NewGuid ().ToString ("N");
+		s_Http.PostAsync (s_Server + "/getAllUserData", new System.Net.Http.FormUrlEncodedContent (new[] { KeyValuePair.Create ("UUID", uid) })).Result.EnsureSuccessStatusCode ();
 		s_Http.PatchAsync (s_Server + "/USERS/" + uid + ".json", new System.Net.Http.StringContent (_patch)).Result.EnsureSuccessStatusCode ();
-		Start (true);
+		PlayerPrefs.SetString (FirebaseManager.kUUID_KEY, uid);
+		Do ("click UITitle OnBtnGuestLogin");
+		Do ("click UIGuestLoginPopup OnBtnGuestLogin");
 		Xunit.Assert.True (Until (() => Find<UINotice> () != null && Find<UINetworkProgress> () == null, 30f));
 		Do ("key escape");
 		Until (() => Button ("m_BtnStartGame"));

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using Bratara;
 using UnityEngine;
@@ -9,7 +7,6 @@ using Xunit;
 
 public class EpisodeJobsTests
 {
-	private static readonly HttpClient s_Http = new HttpClient ();
 	private static string s_Uid;
 
 	// A new device signed in as a guest, at the start button.
@@ -22,20 +19,10 @@ public class EpisodeJobsTests
 		s_Uid = FirebaseManager.Instance.GetUUID ();
 	}
 
-	// A device that signed in before (its user id kept, as the game keeps it) as a player whose
-	// server node has the patch applied (paths relative to the user, multi-path update; attendance
-	// already taken today), started into the lobby: one boot.
+	// A returning player (attendance already taken today) with the patch applied, in the lobby.
 	private static void Returning (string _patch)
 	{
-		Device.Title ();
-		string uid = Guid.NewGuid ().ToString ("N");
-		string server = Environment.GetEnvironmentVariable ("GAME_SERVER");
-		s_Http.PostAsync (server + "/getAllUserData", new FormUrlEncodedContent (new[] { KeyValuePair.Create ("UUID", uid) })).Result.EnsureSuccessStatusCode ();
-		s_Http.PatchAsync (server + "/USERS/" + uid + ".json", new StringContent ("{\"ATTENDANCE_DT\":{\".sv\":\"timestamp\"}," + _patch + "}")).Result.EnsureSuccessStatusCode ();
-		PlayerPrefs.SetString (FirebaseManager.kUUID_KEY, uid);
-		SignIn ();
-		Device.Do ("click UITitle OnBtnStart");
-		Assert.True (Device.Until (() => Device.Find<UILobby> () != null));
+		s_Uid = Device.Lobby ("{\"ATTENDANCE_DT\":{\".sv\":\"timestamp\"}," + _patch + "}");
 	}
 
 	// Taps on nothing, as a reader does, until the condition holds.
