@@ -127,6 +127,12 @@ namespace UnityEngine
 			RunOnLoop(() => Scene.SendToAll("OnApplicationFocus", _focus));
 		}
 
+		// The URL a request really goes to (the GAME_SERVER rule), for stand-ins with their own HTTP.
+		public static string ResolveUrl(string _url)
+		{
+			return Web.Resolve(_url);
+		}
+
 		internal static void Track(IWebPoll _request)
 		{
 			lock (s_Web)

@@ -58,8 +58,7 @@ namespace Firebase.Database
 		}
 
 		/// <summary>
-		/// "https://game-database.example/<path>.json"; with GAME_SERVER set, the engine's rule for
-		/// ".example" hosts sends it there with the path kept.
+		/// "https://game-database.example/<path>.json", sent where the engine's GAME_SERVER rule says.
 		/// </summary>
 		private static string GetUrl(string _path)
 		{
@@ -68,9 +67,7 @@ namespace Firebase.Database
 			{
 				segments[i] = Uri.EscapeDataString(segments[i]);
 			}
-			string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-			string root = string.IsNullOrEmpty(server) ? kDATABASE_URL : server.TrimEnd('/') + "/";
-			return root + string.Join("/", segments) + ".json";
+			return UnityEngine.Player.ResolveUrl(kDATABASE_URL + string.Join("/", segments) + ".json");
 		}
 
 		public static string ToJson(object _value)
