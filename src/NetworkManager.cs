@@ -382,7 +382,8 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
         packet.AddPath(Constants.kROOT_USERS);
         packet.AddPathForUUID();
         packet.AddValue($"TRUE_ENDING", trueValue);
-        packet.AddValue($"COMPLETE_TRUE_ENDING", 1);
+        if (trueValue == 0)
+            packet.AddValue($"COMPLETE_TRUE_ENDING", 1);
         if (_reward != null)
         {
             var totalQty = DataManager.Instance.GetItemCount(_reward.ITEM_CODE);
@@ -950,7 +951,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
             for (int i = _rewardList.Count, ii = 0; ii < i; ++ii)
             {
                 var data = _rewardList[ii];
-                var total = DataManager.Instance.GetItemCount(data.ITEM_CODE);
+                var total = _rewardList.FindIndex(_item => _item.ITEM_CODE == data.ITEM_CODE) < ii ? 0 : DataManager.Instance.GetItemCount(data.ITEM_CODE);
                 packet.AddValue($"ITEM_LIST/{data.ITEM_CODE}", total + data.QTY);
             }
         }

@@ -25,9 +25,10 @@ public class TwitterManager : Bratara.SingletonObject<TwitterManager> {
                 // 조진국의 엔딩인 경우 미리 보여주지 않고 티배깅 처리
                 if (_charIndex == Constants.kCHAR_INDEX_JG && _epType == ScriptManager.kEPISODE_TYPE.Ending) {
                     // Unity's int Random.Range excludes the maximum, so this picks one of 600236,
-                    // 600237 or 600238. This early return never calls _callback.
+                    // 600237 or 600238.
                     int index = UnityEngine.Random.Range(600236, 600239);
                     Bratara.SingletonGameObject<Bratara.PoolManager>.Instance.Pop<Bratara.UIToast>().Show(index);
+                    _callback(false);
                     return;
                 }
 

@@ -174,8 +174,7 @@ public sealed class UIConfig : H5Layer
         var version = SingletonGameObject<TextManager>.Instance.GetText(600082);
         var body = SingletonGameObject<TextManager>.Instance.GetText(600263);
         var configData = SingletonObject<DataManager>.Instance.GetConfigData();
-        // Guest takes priority over Facebook; any other login is reported as Google.
-        string loginType = configData.IS_GUEST ? "Guest" : configData.USE_FACEBOOK ? "Facebook" : "Google";
+        string loginType = configData.LOGIN_TYPE.Parse<kLOGIN_TYPE>().ToString();
         SingletonObject<UtilManager>.Instance.SendToMail(name, version, body,
             SingletonGameObject<FirebaseManager>.Instance.GetUUID(), loginType, configData.BUNDLE_VERSION);
 	}

@@ -254,6 +254,8 @@ public sealed class UIValidClient : H5Layer
         if (_bundleVersion != configData.BUNDLE_VERSION)
         {
             SingletonGameObject<H5BundleManager>.Instance.ClearCache(configData.BUNDLE_VERSION);
+            configData.BUNDLE_VERSION = _bundleVersion;
+            SingletonObject<DataManager>.Instance.SaveConfigData();
         }
 
         String versionPath = String.Empty;

@@ -314,6 +314,7 @@ public class EpisodeJobsTests
 		Device.Do ("click UIFinishedEnding OnBtnTrueEnding");
 		Assert.True (Device.Until (() => Shown<UILobby> ()));
 		Assert.Equal (1, (int) User ("TRUE_ENDING"));
+		Assert.Equal (0, (int) User ("COMPLETE_TRUE_ENDING"));
 
 		Device.Do ("click UILobby OnBtnEpisode");
 		ReadTo ("Years later, everyone meets again on the rooftop.");

@@ -141,8 +141,8 @@ public class LobbyJobsTests
 	[Fact]
 	public void MailRewardsAreClaimedBoxesRolledAndRemovedMailLeavesTheList ()
 	{
-		string[] rewards = { "{\"ITEM_CODE\":9112,\"QTY\":1},{\"ITEM_CODE\":5001,\"QTY\":5}", "{\"ITEM_CODE\":9110,\"QTY\":2}", "{\"ITEM_CODE\":9111,\"QTY\":1}", "" };
-		string uid = Device.Lobby ("{\"LAST_EPISODE_INDEX\":1,\"ATTENDANCE_DT\":" + Now () + ",\"ITEM_LIST/5001\":10"
+		string[] rewards = { "{\"ITEM_CODE\":9112,\"QTY\":1},{\"ITEM_CODE\":5001,\"QTY\":5}", "{\"ITEM_CODE\":9110,\"QTY\":11}", "{\"ITEM_CODE\":9111,\"QTY\":1}", "" };
+		string uid = Device.Lobby ("{\"LAST_EPISODE_INDEX\":1,\"ATTENDANCE_DT\":" + Now () + ",\"ITEM_LIST/5001\":10" + string.Concat (Enumerable.Range (9100, 10).Select (_code => ",\"ITEM_LIST/" + _code + "\":1"))
 			+ string.Concat (rewards.Select ((_r, _i) => ",\"MAIL/100" + _i + "\":{\"MAIL_ID\":\"100" + _i + "\",\"TITLE\":\"T" + _i + "\",\"MESSAGE\":\"M\",\"REWARD\":[" + _r + "]}")) + "}");
 		string mail = "USERS/" + uid + "/MAIL/";
 		Assert.Contains (Device.Find<UILobby> ().GetComponentsInChildren<UISprite> (false), _s => _s.name == "m_SpriteOfMailNew" && _s.enabled);
@@ -161,12 +161,15 @@ public class LobbyJobsTests
 		Assert.Equal (15, Item (uid, 5001));
 		Do<UIMailPopup> ("key escape", false);
 
-		// Random boxes: each roll shown in turn.
+		// Random boxes: each roll shown in turn; eleven rolls of ten pieces give one piece twice.
 		Do<UIMailPopup> ("click UIMailSlot#1 OnBtnShow");
 		Do<UIHallwayReward> ("click UIMailPopup OnBtnConfirm");
-		Device.Do ("click UIHallwayReward OnBtn");
+		for (int i = 0; i < 10; i++)
+		{
+			Device.Do ("click UIHallwayReward OnBtn");
+		}
 		Do<UIHallwayReward> ("click UIHallwayReward OnBtn", false);
-		Assert.Equal (2, Item (uid, Enumerable.Range (9100, 10).ToArray ()));
+		Assert.Equal (21, Item (uid, Enumerable.Range (9100, 10).ToArray ()));
 		Do<UIMailPopup> ("key escape", false);
 		Do<UIMailPopup> ("click UIMailSlot#2 OnBtnShow");
 		Do<UIHallwayReward> ("click UIMailPopup OnBtnConfirm");

@@ -125,9 +125,17 @@ public class ShopJobsTests
 	[Fact]
 	public void TheDiaryShowsLockedTilesSharesAnIllustrationAndReplaysItWithTheAds ()
 	{
-		string uid = Lobby ("\"ENDING_LIST\":[5],\"ITEM_LIST/5001\":0", 3);
+		string uid = Lobby ("\"ENDING_LIST\":[5,14],\"ITEM_LIST/5001\":0", 3);
 		Device.Do ("click UILobby OnBtnNextScene");
 		Device.Do ("click UISpinOffMap OnBtnDiary");
+
+		// The one secret ending is not shared: a tease, no reward, and the screen is free again.
+		Device.Do ("click UIDiary OnToggleTab 103");
+		Device.Do ("click UIDiary OnBtnEndinglIllu");
+		Device.Do ("click UIDiaryIllustration OnBtnShare");
+		Assert.True (Device.Until (() => Device.Find<UINetworkProgress> () == null));
+		Assert.Null (Db (uid, "SHARED_ILLU/14"));
+		Device.Do ("key escape");
 		Device.Do ("click UIDiary OnToggleTab 101");
 		Assert.Equal (Text (8101), Label<UIDiary> ("m_LabelOfIntroduce"));
 		Device.Do ("click UIDiary OnBtnPrecautionlIllu");

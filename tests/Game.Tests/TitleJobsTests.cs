@@ -114,7 +114,9 @@ public class TitleJobsTests
 	[Fact]
 	public void SettingsApplySoundVibrationAndPushAtOnceSaveThemAndOpenTheLinks ()
 	{
-		Device.Title ();
+		SignIn ();
+		Device.Do ("key escape");
+		Assert.True (Device.Until (() => Device.Button ("m_BtnStartGame")));
 		Device.Do ("click UITitle OnBtnConfig");
 		UIConfig config = null;
 		Assert.True (Device.Until (() => (config = Device.Find<UIConfig> ()) != null));
@@ -138,7 +140,9 @@ public class TitleJobsTests
 		Device.Do ("click UIConfig OnBtnFAQ");
 		Device.Do ("click UIConfig OnBtnMail");
 		Assert.Contains ("[device] open url https://support.example/faq", Device.Log);
-		Assert.Contains ("[device] open url mailto:", Device.Log);
+		string mail = Uri.UnescapeDataString (Device.Log.Substring (Device.Log.IndexOf ("[device] open url mailto:")));
+		Assert.Contains ("BUNDLE VERSION : 1\n", mail);
+		Assert.Contains ("LOGIN : Guest\n", mail);
 
 		Device.Do ("key escape");
 		Assert.True (Device.Until (() => Device.Find<UIConfig> () == null));
