@@ -32,11 +32,14 @@ namespace UnityEngine
 	{
 		private const int kMAX_DEPTH = 4;
 
+		// The object at a path from the root: the target of an event's method, or of a field.
 		private sealed class EventTarget
 		{
 			internal UnityEventBase	m_Event;
 			internal string			m_sPath;
 			internal string			m_sMethod;
+			internal Component		m_Owner;
+			internal FieldInfo		m_Field;
 		}
 
 		// The asset that Resources.Load or LoadAsset gives: built, but not in the scene and not awake.
@@ -60,7 +63,9 @@ namespace UnityEngine
 			{
 				Transform found = target.m_sPath == string.Empty ? root.m_Transform : root.m_Transform.Find(target.m_sPath);
 				if (found == null)
-					Debug.LogWarning("[prefab] " + _node.m_sName + ": no object at '" + target.m_sPath + "' for an event");
+					Debug.LogWarning("[prefab] " + _node.m_sName + ": no object at '" + target.m_sPath + "' for " + (target.m_Field != null ? target.m_Field.Name : "an event"));
+				else if (target.m_Field != null)
+					target.m_Field.SetValue(target.m_Owner, target.m_Field.FieldType == typeof(GameObject) ? found.m_GameObject : (object)found.m_GameObject.FindComponent(target.m_Field.FieldType));
 				else
 					target.m_Event.AddPersistentCall(found.m_GameObject, target.m_sMethod);
 			}
@@ -155,7 +160,15 @@ namespace UnityEngine
 					_used.Add(field.Name);
 				Type element = Serializer.ElementType(type);
 
-				if (typeof(Object).IsAssignableFrom(type))
+				if (typeof(Object).IsAssignableFrom(type) && value.ValueKind == JsonValueKind.Object && value.TryGetProperty("target", out JsonElement at))
+				{
+					EventTarget target = new EventTarget();
+					target.m_sPath = at.GetString();
+					target.m_Owner = _component;
+					target.m_Field = field;
+					_events.Add(target);
+				}
+				else if (typeof(Object).IsAssignableFrom(type))
 				{
 					Object reference = Reference(field.Name, type, value, _node, _owner, _events);
 					if (reference != null)

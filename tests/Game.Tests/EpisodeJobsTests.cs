@@ -75,6 +75,12 @@ public class EpisodeJobsTests
 		return Device.Do ("screen").Split ('\n').Last (_l => _l.StartsWith ("  label m_Label: ")).Substring (17);
 	}
 
+	// The lobby's three critical markers: A cleared, B passed, C not reached.
+	private static string Markers ()
+	{
+		return string.Join ("|", Device.Find<UILobby> ().GetComponentsInChildren<UISprite> (false).Where (_s => _s.name.StartsWith ("m_SpriteCritical")).Select (_s => _s.spriteName.Last ()));
+	}
+
 	private static string Text (int _id)
 	{
 		return TextManager.Instance.GetText (_id);
@@ -107,7 +113,10 @@ public class EpisodeJobsTests
 
 		Assert.True (Read (() => Shown<UILobby> ()));
 		Assert.Contains ("[device] audio one-shot Bell", Device.Log);
+		Assert.Contains ("[device] audio play TITLE", Device.Log);
+		Assert.Contains ("[device] audio one-shot Touch_01", Device.Log);
 		Assert.Equal (1, (int) User ("LAST_EPISODE_INDEX"));
+		Assert.Equal ("C|C|C", Markers ());
 	}
 
 	[Fact]
@@ -185,9 +194,11 @@ public class EpisodeJobsTests
 
 		Device.Do ("click UILobby OnBtnEpisode");
 		Assert.True (Read (() => Shown<UIDistractor> ()));
+		int seen = Device.Log.Length;
 		Device.Do ("click UIDistractorSlot#1 OnBtn");
 		Player.Run (1f);
 		Assert.True (Shown<UIDistractor> ());
+		Assert.Contains ("[device] audio one-shot ChoiceSuccess", Device.Log.Substring (seen));
 		Assert.Equal (5, Item (5001));
 		Device.Do ("click UIDistractorSlot#2 OnBtn");
 		ReadTo ("The door opens! We made it.");
@@ -277,12 +288,13 @@ public class EpisodeJobsTests
 		ReadTo ("Perfect! You look great.");
 		TakeReward ();
 		Assert.Equal ("[4]", User ("CRITICAL_LIST").ToJsonString ());
+		Assert.Equal ("A|C|C", Markers ());
 	}
 
 	[Fact]
 	public void AnEndingIsChosenByAffectionThenTheRoundStartsOver ()
 	{
-		Returning ("\"LAST_EPISODE_INDEX\":8,\"NICK\":\"Alex\",\"ITEM_LIST/101\":30,\"ITEM_LIST/102\":29");
+		Returning ("\"LAST_EPISODE_INDEX\":10,\"NICK\":\"Alex\",\"ITEM_LIST/101\":30,\"ITEM_LIST/102\":29");
 		Device.Do ("click UILobby OnBtnEpisode");
 		Assert.True (Shown<UIEndingSelector> ());
 		Assert.True (Device.Button ("m_RootOfEnding_0"));
@@ -305,7 +317,7 @@ public class EpisodeJobsTests
 	[Fact]
 	public void TheThirdEndingOpensTheTrueEndingWhichPlaysFromTheLobby ()
 	{
-		Returning ("\"LAST_EPISODE_INDEX\":8,\"ENDING_LIST\":[12,13],\"ITEM_LIST/103\":30");
+		Returning ("\"LAST_EPISODE_INDEX\":10,\"ENDING_LIST\":[12,13],\"ITEM_LIST/103\":30");
 		Device.Do ("click UILobby OnBtnEpisode");
 		Device.Do ("click UIEndingSelector OnBtnJK");
 		Assert.True (Read (() => Shown<UIFinishedEnding> ()));

@@ -38,7 +38,7 @@ public class LobbyJobsTests
 	[Fact]
 	public void TheLobbyMovesToWardrobeAndMapAndTheAssetBarOpensShopAndConfig ()
 	{
-		Device.Lobby ("{\"LAST_EPISODE_INDEX\":1,\"ATTENDANCE_DT\":" + Now () + ",\"ITEM_LIST/5001\":100}");
+		Device.Lobby ("{\"LAST_EPISODE_INDEX\":1,\"ATTENDANCE_DT\":" + Now () + ",\"ITEM_LIST/5001\":100,\"ITEM_LIST/1000\":1}");
 		Transform root = Device.Find<UILobby> ().GetComponentsInChildren<Transform> (true).First (_t => _t.name == "m_TransRoot");
 		Assert.Equal ("100", Label<UIAsset> ("m_LabelRuby"));
 		Assert.Equal ("1", Label<UILobby> ("m_LabelOfEpisodeNo"));
@@ -47,6 +47,11 @@ public class LobbyJobsTests
 		Assert.True (Device.Until (() => root.localPosition.x == 377f));
 		Assert.Equal (Text (600070), Label<UILobby> ("m_LabelBtnRight"));
 		Assert.False (Device.Button ("BtnLeft"));
+		Device.Do ("click UIWardrobeSlot#0 OnBtnEquip");
+		Assert.True (Device.Until (() => Device.Find<UILobbyCharacter> ().GetComponentsInChildren<UISprite> (false).Any (_s => _s.spriteName == "1000")));
+		Assert.True (Device.Button ("m_RootOfShared"));
+		Device.Do ("click UILobbyCharacter OnBtnShared");
+		Assert.True (Device.Until (() => Device.Log.Contains ("tweeted \"" + Text (600267) + "\"")));
 		Device.Do ("click UILobby OnBtnNextScene");
 		Device.Do ("click UILobby OnBtnNextScene");
 		Assert.True (Device.Until (() => root.localPosition.x == -722f));

@@ -101,7 +101,8 @@ public class ShopJobsTests
 		Device.Db (user + "LAST_EPISODE_INDEX", "1");
 		Device.Db (user + "ATTENDANCE_DT", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ().ToString ());
 		Device.Db (user + "EQUIP_CLOTHES_CODE", "1003");
-		Device.Db (user + "ITEM_LIST", "{\"1003\":1,\"5001\":30}");
+		Device.Db (user + "EQUIP_ACC_CODE", "2001");
+		Device.Db (user + "ITEM_LIST", "{\"1003\":1,\"2001\":1,\"5001\":30}");
 
 		// The same player on a new device.
 		Device.Title ();
@@ -110,6 +111,7 @@ public class ShopJobsTests
 		Device.Do ("key escape");
 		Device.Do ("click UITitle OnBtnStart");
 		Assert.True (Device.Until (() => Device.Find<UILobby> () != null));
+		Assert.True (Device.Until (() => Device.Find<UIAsset> () != null));
 
 		Device.Do ("click UILobby OnBtnLeftScene");
 		Device.Do ("click UIWardrobeSlot#1 OnBtnEquip");
