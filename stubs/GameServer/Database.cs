@@ -81,7 +81,9 @@ namespace GameServer
 			}
 		}
 
-		// getAllUserData: the user's node, made from NEW_USER the first time; DT and GET_ALL_DT = now.
+		// getAllUserData: the user's node, made from NEW_USER the first time. DT answers the last
+		// sign-in before this one (0 for a new user), so mail sent since then is new; GET_ALL_DT
+		// takes the same value, so a device that signed in before sees it change. DT then keeps now.
 		public string GetUser(string _uuid)
 		{
 			var keys = new List<string> { "USERS", _uuid };
@@ -90,11 +92,13 @@ namespace GameServer
 				if (Get(keys) == null)
 					Set(keys, m_NewUser);
 
-				long now = Program.Now();
-				Set(new List<string> { "USERS", _uuid, "DT" }, JsonValue.Create(now));
-				Set(new List<string> { "USERS", _uuid, "GET_ALL_DT" }, JsonValue.Create(now));
+				var dt = new List<string> { "USERS", _uuid, "DT" };
+				long last = Get(dt) is JsonValue value ? value.GetValue<long>() : 0;
+				Set(new List<string> { "USERS", _uuid, "GET_ALL_DT" }, JsonValue.Create(last));
+				string user = ToJson(Render(Get(keys)));
+				Set(dt, JsonValue.Create(Program.Now()));
 				Save();
-				return ToJson(Render(Get(keys)));
+				return user;
 			}
 		}
 

@@ -178,9 +178,9 @@ public class LobbyJobsTests
 		Do<UIMailPopup> ("click UIMailSlot#3 OnBtnShow");
 		Do<UIMailPopup> ("click UIMailPopup OnBtnConfirm", false);
 		Assert.Null (Device.Db (mail + "1003"));
-		Assert.Equal (4, Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length);
+		Assert.Equal (3, Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length);
 		Device.Db (mail + "1001", "null");
-		Assert.True (Device.Until (() => Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length == 3));
+		Assert.True (Device.Until (() => Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length == 2));
 		Assert.DoesNotContain (DataManager.Instance.GetGameData ().MAIL, _m => _m.MAIL_ID == "1001");
 	}
 }

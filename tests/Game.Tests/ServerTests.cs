@@ -49,7 +49,6 @@ public class ServerTests
 		Assert.Equal (1003, data.EQUIP_CLOTHES_CODE);
 		Assert.True (DataManager.Instance.HasItem (1003));
 		Assert.Equal (0, DataManager.Instance.Ruby);
-		Assert.True (data.DT > 0);
 
 		Call (_done => NetworkManager.Instance.ReqSendNick ("Mira", _done));
 		Call (_done => NetworkManager.Instance.ReqGetAttendanceReward (5, _done));

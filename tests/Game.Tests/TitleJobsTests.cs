@@ -57,13 +57,20 @@ public class TitleJobsTests
 	{
 		SignIn ();
 		string uid = Uid ();
+		Assert.NotNull (Device.Db ("USERS/" + uid + "/MAIL/1577836800000"));
 
+		// The mail claimed (gone from the mailbox) stays gone; a mail sent since arrives.
+		string sent = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ().ToString ();
+		Device.Db ("USERS/" + uid + "/MAIL/1577836800000", "null");
+		Device.Db ("SERVER_DATA/MAIL/" + sent, "{\"MAIL_ID\":\"" + sent + "\",\"TITLE\":\"T\",\"MESSAGE\":\"M\",\"STDT\":0,\"EDDT\":4102444800000}");
 		Device.New (true);
 		Player.Invoke (() => Scene.Build ());
 		Assert.True (Device.Until (() => Device.Find<UINotice> () != null, 30f));
+		Device.Db ("SERVER_DATA/MAIL/" + sent, "null");
 		Assert.Equal (uid, Uid ());
-		Assert.NotNull (Device.Db ("USERS/" + uid + "/MAIL/4102444800000"));
-		Assert.Contains (DataManager.Instance.GetGameData ().MAIL, _m => _m.MAIL_ID == "4102444800000");
+		Assert.Null (Device.Db ("USERS/" + uid + "/MAIL/1577836800000"));
+		Assert.NotNull (Device.Db ("USERS/" + uid + "/MAIL/" + sent));
+		Assert.Contains (DataManager.Instance.GetGameData ().MAIL, _m => _m.MAIL_ID == sent);
 	}
 
 	// Types a code, submits it, returns the toast it gives.
