@@ -34,6 +34,7 @@ public class ShopJobsTests
 		string uid = Lobby ("\"ITEM_LIST/5001\":10");
 		Device.Do ("click UILobby OnBtnShop");
 		Assert.Equal (Text (401), Label<UIShopSlot> ("m_LabelName"));
+		Assert.Contains ("label m_LabelCash: $4.99", Device.Do ("screen"));
 
 		// A key costs 15: refused, the ruby shop offered.
 		Device.Do ("click UIShopSlot#1 OnBtn");
@@ -53,6 +54,7 @@ public class ShopJobsTests
 
 		// A package through its detail popup: the store answers unpaid.
 		Device.Do ("click UIShopSlot#2 OnBtn");
+		Assert.Equal ("$4.99", Label<UIShopDetailPopup> ("m_LabelOfPrice"));
 		Device.Do ("click UIShopDetailPopup OnBtnBuy");
 		Device.Do ("click UIPopup OnBtnConfirm");
 		Assert.Contains ("[store] purchase of package_1 failed: not paid", Device.Log);

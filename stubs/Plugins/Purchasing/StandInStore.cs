@@ -15,6 +15,15 @@ namespace UnityEngine.Purchasing
 
 		private static readonly Dictionary<string, IPurchaseReceipt> s_DicReceipt = new Dictionary<string, IPurchaseReceipt>();
 
+		// The store's own price list by product id, in the device's currency.
+		private static readonly Dictionary<string, string> s_DicPrice = new Dictionary<string, string>
+		{
+			{ "package_1", "$4.99" },
+			{ "remove_ads", "$2.99" },
+			{ "ruby_pack_1", "$0.99" },
+			{ "ruby_pack_2", "$4.99" },
+		};
+
 		private readonly IStoreListener m_Listener;
 		private readonly ProductCollection m_Products;
 
@@ -40,6 +49,12 @@ namespace UnityEngine.Purchasing
 		{
 			IPurchaseReceipt receipt;
 			return (_receipt != null && s_DicReceipt.TryGetValue(_receipt, out receipt)) ? receipt : null;
+		}
+
+		internal static string FindPrice(string _id)
+		{
+			string price;
+			return s_DicPrice.TryGetValue(_id, out price) ? price : string.Empty;
 		}
 
 		public ProductCollection products

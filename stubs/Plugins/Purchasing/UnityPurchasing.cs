@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP: a store that knows the products it is given and answers every purchase unpaid.
+// Stand-in for Unity IAP: a store that knows the products it is given, prices them from its list and answers every purchase unpaid.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,12 +67,9 @@ namespace UnityEngine.Purchasing
 	public sealed class ProductMetadata
 	{
 		/// <summary>
-		/// The stand-in store has no price list.
+		/// The price from the stand-in store's price list; empty for a product it doesn't sell.
 		/// </summary>
-		public string localizedPriceString
-		{
-			get { return string.Empty; }
-		}
+		public string localizedPriceString { get; internal set; }
 	}
 
 	public sealed class Product
@@ -80,7 +77,7 @@ namespace UnityEngine.Purchasing
 		internal Product(string _id)
 		{
 			definition = new ProductDefinition { id = _id };
-			metadata = new ProductMetadata();
+			metadata = new ProductMetadata { localizedPriceString = StandInStore.FindPrice(_id) };
 		}
 
 		public ProductDefinition definition { get; private set; }
