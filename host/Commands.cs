@@ -32,6 +32,15 @@ public static class Commands
 		{
 		case "tap":
 			return Tap (words.Length > 1 ? words[1] : string.Empty);
+		case "drag":
+			return Drag (words);
+		case "orient":
+			if (words.Length < 2 || words[1] != "landscape" && words[1] != "portrait")
+			{
+				return "usage: orient landscape|portrait";
+			}
+			Player.Orient (words[1] == "landscape" ? DeviceOrientation.LandscapeLeft : DeviceOrientation.Portrait);
+			return "ok";
 		case "click":
 			return words.Length < 3 ? "usage: click SCREEN METHOD [ARG]" : Click (words[1], words[2], words.Length > 3 ? words[3] : null);
 		case "type":
@@ -76,7 +85,7 @@ public static class Commands
 	{
 		if (_name.Length == 0)
 		{
-			Player.Tap (null);
+			Tap ((GameObject) null);
 			return "ok";
 		}
 
@@ -86,7 +95,43 @@ public static class Commands
 			return "no active object " + _name;
 		}
 
-		Player.Tap (target);
+		Tap (target);
+		return "ok";
+	}
+
+	// Pressed for one frame; the release is seen on the frame after the command.
+	private static void Tap (GameObject _target)
+	{
+		Player.Press (_target);
+		Tick ();
+		Player.Release ();
+	}
+
+	// drag OBJECT DX [FRAMES]: pressed on the object, moved DX pixels to the right (left when
+	// negative) in even steps over FRAMES frames (10 if left out), released on the frame after.
+	private static string Drag (string[] _words)
+	{
+		float distance;
+		int frames = 10;
+		if (_words.Length < 3 || !float.TryParse (_words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out distance) || _words.Length > 3 && (!int.TryParse (_words[3], out frames) || frames < 1))
+		{
+			return "usage: drag OBJECT DX [FRAMES]";
+		}
+
+		GameObject target = Objects ().FirstOrDefault (_obj => _obj.name == _words[1] && _obj.activeInHierarchy);
+		if (target == null)
+		{
+			return "no active object " + _words[1];
+		}
+
+		Player.Press (target);
+		Tick ();
+		for (int i = 0; i < frames; i++)
+		{
+			Player.Move (distance / frames);
+			Tick ();
+		}
+		Player.Release ();
 		return "ok";
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Time, Input, Screen, Camera, Physics and colliders: the host's taps and keys, fixed 60 fps time.
+// Stand-in for Unity's Time, Input, Screen, Camera, Physics and colliders: the host's touches, keys and device orientation, fixed 60 fps time.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -45,27 +45,40 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static readonly HashSet<KeyCode>	s_Keys		=	new HashSet<KeyCode>();
-		private static bool							s_bTapped;
+		private static bool							s_bHeld;
+		private static bool							s_bDown;
+		private static bool							s_bUp;
+		private static Vector3						s_vPosition;
 		internal static GameObject					s_TapTarget;
+		internal static DeviceOrientation			s_Orientation	=	DeviceOrientation.Portrait;
 
-		internal static void BeginFrame(HashSet<KeyCode> _keys, bool _tapped, GameObject _target)
+		// The button is down on the frame it is pressed, held until it is released, up on that
+		// frame; a press sets the object that the ray hits.
+		internal static void BeginFrame(HashSet<KeyCode> _keys, bool _held, GameObject _target, Vector3 _position)
 		{
 			s_Keys.UnionWith(_keys);
-			s_bTapped = _tapped;
-			if (_tapped)
+			s_bDown = _held && !s_bHeld;
+			s_bUp = !_held && s_bHeld;
+			s_bHeld = _held;
+			s_vPosition = _position;
+			if (s_bDown)
 				s_TapTarget = _target;
 		}
 
 		internal static void EndFrame()
 		{
 			s_Keys.Clear();
-			s_bTapped = false;
+			s_bDown = false;
+			s_bUp = false;
 		}
 
 		internal static void Clear()
 		{
 			EndFrame();
+			s_bHeld = false;
+			s_vPosition = Vector3.zero;
 			s_TapTarget = null;
+			s_Orientation = DeviceOrientation.Portrait;
 		}
 
 		public static bool GetKeyDown(KeyCode _key)
@@ -80,27 +93,27 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int _button)
 		{
-			return _button == 0 && s_bTapped;
+			return _button == 0 && s_bDown;
 		}
 
 		public static bool GetMouseButton(int _button)
 		{
-			return _button == 0 && s_bTapped;
+			return _button == 0 && s_bHeld;
 		}
 
 		public static bool GetMouseButtonUp(int _button)
 		{
-			return _button == 0 && s_bTapped;
+			return _button == 0 && s_bUp;
 		}
 
 		public static Vector3 mousePosition
 		{
-			get { return new Vector3(Screen.width / 2, Screen.height / 2, 0f); }
+			get { return s_vPosition; }
 		}
 
 		public static DeviceOrientation deviceOrientation
 		{
-			get { return DeviceOrientation.Portrait; }
+			get { return s_Orientation; }
 		}
 	}
 

@@ -14,7 +14,9 @@ namespace UnityEngine
 		private static readonly LoopScheduler		s_Scheduler		=	new LoopScheduler();
 		private static readonly List<IWebPoll>		s_Web			=	new List<IWebPoll>();
 		private static readonly HashSet<KeyCode>	s_PendingKeys	=	new HashSet<KeyCode>();
-		private static readonly Queue<GameObject>	s_PendingTaps	=	new Queue<GameObject>();
+		private static bool							s_bPointerHeld;
+		private static GameObject					s_PointerTarget;
+		private static Vector3						s_vPointer;
 		internal static int							s_nFrame;
 		[ThreadStatic] internal static bool			t_bOnLoop;
 
@@ -29,7 +31,9 @@ namespace UnityEngine
 			lock (s_Web)
 				s_Web.Clear();
 			s_PendingKeys.Clear();
-			s_PendingTaps.Clear();
+			s_bPointerHeld = false;
+			s_PointerTarget = null;
+			s_vPointer = Vector3.zero;
 			Input.Clear();
 			Time.s_dTime = 0;
 			s_nFrame = 0;
@@ -43,7 +47,7 @@ namespace UnityEngine
 		{
 			s_nFrame++;
 			Time.s_dTime += Time.kDeltaTime;
-			Input.BeginFrame(s_PendingKeys, s_PendingTaps.Count > 0, s_PendingTaps.Count > 0 ? s_PendingTaps.Dequeue() : null);
+			Input.BeginFrame(s_PendingKeys, s_bPointerHeld, s_PointerTarget, s_vPointer);
 			s_PendingKeys.Clear();
 			try
 			{
@@ -115,10 +119,31 @@ namespace UnityEngine
 			s_PendingKeys.Add(_key);
 		}
 
-		// A tap on _target (null: on nothing) during the next frame.
-		public static void Tap(GameObject _target)
+		// One finger down on _target (null: on nothing) at the middle of the screen, from the next
+		// frame on until Release.
+		public static void Press(GameObject _target)
 		{
-			s_PendingTaps.Enqueue(_target);
+			s_bPointerHeld = true;
+			s_PointerTarget = _target;
+			s_vPointer = new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+		}
+
+		// The held finger moved _dx pixels to the right (left when negative), seen the next frame.
+		public static void Move(float _dx)
+		{
+			s_vPointer.x += _dx;
+		}
+
+		// The finger lifted, seen the next frame.
+		public static void Release()
+		{
+			s_bPointerHeld = false;
+		}
+
+		// The device turned: Input.deviceOrientation from now on.
+		public static void Orient(DeviceOrientation _orientation)
+		{
+			Input.s_Orientation = _orientation;
 		}
 
 		// OnApplicationFocus(_focus) on every live script, as when the app gains or loses focus.

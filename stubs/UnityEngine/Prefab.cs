@@ -90,6 +90,10 @@ namespace UnityEngine
 			if (hasSpec && spec.TryGetProperty("inactive", out JsonElement inactive) && inactive.ValueKind == JsonValueKind.True)
 				gameObject.m_bActiveSelf = false;
 
+			// "tag": a tag that the code finds the object by (kTAG).
+			if (hasSpec && spec.TryGetProperty("tag", out JsonElement tag))
+				gameObject.tag = tag.GetString();
+
 			List<Component> targets = new List<Component>();
 			if (_node.m_Type != null && _node.m_Type != typeof(GameObject))
 				targets.Add(Scene.AddComponent(gameObject, _node.m_Type, false));

@@ -55,6 +55,25 @@ public class LobbyJobsTests
 		Device.Do ("click UILobby OnBtnLeftScene");
 		Assert.True (Device.Until (() => root.localPosition.x == 0f));
 
+		// Swipes: to the Wardrobe and back, to the Map and back; a short one snaps back; a tap
+		// leaves the buttons' move free.
+		Device.Do ("drag m_TransRoot 200");
+		Assert.True (Device.Until (() => root.localPosition.x == 377f));
+		Device.Do ("drag m_TransRoot -200");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("drag m_TransRoot -200");
+		Assert.True (Device.Until (() => root.localPosition.x == -722f));
+		Device.Do ("drag m_TransRoot 200");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("drag m_TransRoot 100");
+		Assert.Equal (100f, root.localPosition.x);
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("tap m_TransRoot");
+		Device.Do ("click UILobby OnBtnLeftScene");
+		Assert.True (Device.Until (() => root.localPosition.x == 377f));
+		Device.Do ("click UILobby OnBtnNextScene");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+
 		Do<UIShop> ("click UIAsset OnBtnBuyRuby");
 		Assert.Contains (Text (405), Label<UIShop> ());
 		Do<UIShop> ("key escape", false);

@@ -146,7 +146,7 @@ public class ShopJobsTests
 		Assert.Contains ("[ads] banner YOUR_ADMOB_BANNER_UNIT_ID shown", Device.Log);
 		Assert.True (Device.Until (() =>
 		{
-			Player.Tap (null);
+			Device.Do ("tap");
 			return Device.Log.Contains ("[ads] interstitial YOUR_ADMOB_INTERSTITIAL_UNIT_ID shown");
 		}));
 		Assert.True (Device.Until (() => Device.Find<UILobby> () != null));
