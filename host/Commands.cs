@@ -208,9 +208,12 @@ public static class Commands
 			}
 			foreach (UISprite sprite in layer.GetComponentsInChildren<UISprite> (false))
 			{
-				if (sprite.enabled && !string.IsNullOrEmpty (sprite.spriteName))
+				// A gauge shows its fill amount below 1; a bar (named a gauge) its width.
+				string gauge = (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString ("0.##", System.Globalization.CultureInfo.InvariantCulture) : string.Empty)
+					+ (sprite.name.Contains ("Gauge") || sprite.name.Contains ("Guage") ? " width " + sprite.width : string.Empty);
+				if (sprite.enabled && (!string.IsNullOrEmpty (sprite.spriteName) || gauge.Length > 0))
 				{
-					stb.Append ("  sprite ").Append (sprite.name).Append (": ").AppendLine (sprite.spriteName);
+					stb.Append ("  sprite ").Append (sprite.name).Append (": ").AppendLine ((sprite.spriteName + gauge).TrimStart ());
 				}
 			}
 			foreach (Transform child in layer.GetComponentsInChildren<Transform> (false))
