@@ -60,6 +60,25 @@ public class LobbyJobsTests
 		Device.Do ("click UILobby OnBtnLeftScene");
 		Assert.True (Device.Until (() => root.localPosition.x == 0f));
 
+		// Swipes: to the Wardrobe and back, to the Map and back; a short one snaps back; a tap
+		// leaves the buttons' move free.
+		Device.Do ("drag m_TransRoot 200");
+		Assert.True (Device.Until (() => root.localPosition.x == 377f));
+		Device.Do ("drag m_TransRoot -200");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("drag m_TransRoot -200");
+		Assert.True (Device.Until (() => root.localPosition.x == -722f));
+		Device.Do ("drag m_TransRoot 200");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("drag m_TransRoot 100");
+		Assert.Equal (100f, root.localPosition.x);
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+		Device.Do ("tap m_TransRoot");
+		Device.Do ("click UILobby OnBtnLeftScene");
+		Assert.True (Device.Until (() => root.localPosition.x == 377f));
+		Device.Do ("click UILobby OnBtnNextScene");
+		Assert.True (Device.Until (() => root.localPosition.x == 0f));
+
 		Do<UIShop> ("click UIAsset OnBtnBuyRuby");
 		Assert.Contains (Text (405), Label<UIShop> ());
 		Do<UIShop> ("key escape", false);
@@ -186,9 +205,9 @@ public class LobbyJobsTests
 		Do<UIMailPopup> ("click UIMailSlot#3 OnBtnShow");
 		Do<UIMailPopup> ("click UIMailPopup OnBtnConfirm", false);
 		Assert.Null (Device.Db (mail + "1003"));
-		Assert.Equal (4, Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length);
+		Assert.Equal (3, Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length);
 		Device.Db (mail + "1001", "null");
-		Assert.True (Device.Until (() => Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length == 3));
+		Assert.True (Device.Until (() => Device.Find<UIMail> ().GetComponentsInChildren<UIMailSlot> (false).Length == 2));
 		Assert.DoesNotContain (DataManager.Instance.GetGameData ().MAIL, _m => _m.MAIL_ID == "1001");
 	}
 }

@@ -34,6 +34,7 @@ public class ShopJobsTests
 		string uid = Lobby ("\"ITEM_LIST/5001\":10");
 		Device.Do ("click UILobby OnBtnShop");
 		Assert.Equal (Text (401), Label<UIShopSlot> ("m_LabelName"));
+		Assert.Contains ("label m_LabelCash: $4.99", Device.Do ("screen"));
 
 		// A key costs 15: refused, the ruby shop offered.
 		Device.Do ("click UIShopSlot#1 OnBtn");
@@ -53,6 +54,7 @@ public class ShopJobsTests
 
 		// A package through its detail popup: the store answers unpaid.
 		Device.Do ("click UIShopSlot#2 OnBtn");
+		Assert.Equal ("$4.99", Label<UIShopDetailPopup> ("m_LabelOfPrice"));
 		Device.Do ("click UIShopDetailPopup OnBtnBuy");
 		Device.Do ("click UIPopup OnBtnConfirm");
 		Assert.Contains ("[store] purchase of package_1 failed: not paid", Device.Log);
@@ -154,7 +156,7 @@ public class ShopJobsTests
 		Assert.Contains ("[ads] banner YOUR_ADMOB_BANNER_UNIT_ID shown", Device.Log);
 		Assert.True (Device.Until (() =>
 		{
-			Player.Tap (null);
+			Device.Do ("tap");
 			return Device.Log.Contains ("[ads] interstitial YOUR_ADMOB_INTERSTITIAL_UNIT_ID shown");
 		}));
 		Assert.True (Device.Until (() => Device.Find<UILobby> () != null));
@@ -213,7 +215,7 @@ public class ShopJobsTests
 	public void AnotherSignInWithTheSameUserKicksThisDeviceOut ()
 	{
 		string uid = Lobby ("\"ITEM_LIST/5001\":0");
-		Device.Db ("USERS/" + uid + "/GET_ALL_DT", "1");
+		new System.Net.Http.HttpClient ().PostAsync (Environment.GetEnvironmentVariable ("GAME_SERVER") + "/getAllUserData", new System.Net.Http.FormUrlEncodedContent (new[] { System.Collections.Generic.KeyValuePair.Create ("UUID", uid) })).Result.EnsureSuccessStatusCode ();
 		Assert.True (Device.Until (() => Device.Find<UIPopup> () != null && Label<UIPopup> ("m_LabelTitle") == Text (911012)));
 		Device.Do ("click UIPopup OnBtnConfirm");
 		Assert.True (Device.Until (() => Device.Button ("m_BtnGuestLogin"), 30f));
