@@ -78,7 +78,7 @@ public static class Device
 	{
 		Title ();
 		string uid = Guid.NewGuid ().ToString ("N");
-		s_Http.PostAsync (s_Server + "/getAllUserData", new System.Net.Http.FormUrlEncodedContent (new[] { KeyValuePair.Create ("UUID", uid) })).Result.EnsureSuccessStatusCode ();
+		SignInElsewhere (uid);
 		s_Http.PatchAsync (s_Server + "/USERS/" + uid + ".json", new System.Net.Http.StringContent (_patch)).Result.EnsureSuccessStatusCode ();
 		PlayerPrefs.SetString (FirebaseManager.kUUID_KEY, uid);
 		Do ("click UITitle OnBtnGuestLogin");
@@ -89,6 +89,14 @@ public static class Device
 		Do ("click UITitle OnBtnStart");
 		Xunit.Assert.True (Until (() => Find<UILobby> () != null));
 		return uid;
+	}
+
+	/// <summary>
+	/// The user's sign-in on another device, as the server sees it (getAllUserData).
+	/// </summary>
+	public static void SignInElsewhere (string _uid)
+	{
+		s_Http.PostAsync (s_Server + "/getAllUserData", new System.Net.Http.FormUrlEncodedContent (new[] { KeyValuePair.Create ("UUID", _uid) })).Result.EnsureSuccessStatusCode ();
 	}
 
 	// Frames run far faster than real time here; the short sleep leaves the server time to answer

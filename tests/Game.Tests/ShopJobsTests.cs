@@ -215,7 +215,7 @@ public class ShopJobsTests
 	public void AnotherSignInWithTheSameUserKicksThisDeviceOut ()
 	{
 		string uid = Lobby ("\"ITEM_LIST/5001\":0");
-		new System.Net.Http.HttpClient ().PostAsync (Environment.GetEnvironmentVariable ("GAME_SERVER") + "/getAllUserData", new System.Net.Http.FormUrlEncodedContent (new[] { System.Collections.Generic.KeyValuePair.Create ("UUID", uid) })).Result.EnsureSuccessStatusCode ();
+		Device.SignInElsewhere (uid);
 		Assert.True (Device.Until (() => Device.Find<UIPopup> () != null && Label<UIPopup> ("m_LabelTitle") == Text (911012)));
 		Device.Do ("click UIPopup OnBtnConfirm");
 		Assert.True (Device.Until (() => Device.Button ("m_BtnGuestLogin"), 30f));
