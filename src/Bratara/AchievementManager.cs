@@ -104,10 +104,14 @@ namespace Bratara
                 return;
             }
 
-            // 100 means fully complete. The cached entry is then marked done so later calls skip
-            // the report.
+            // 100 means fully complete. Once the report succeeds, the cached entry is marked done
+            // so later calls skip the report.
             UnityEngine.Social.ReportProgress(data.ACHIEVEMENT_ID, 100, (bool _result) =>
             {
+                if (_result == false)
+                {
+                    return;
+                }
                 data.COMPLETE = true;
                 data.PROGRESS = 100;
             });

@@ -155,6 +155,7 @@ namespace Bratara
                 }
                 else
                 {
+                    _callback();
                 }
             }
             else
@@ -210,6 +211,7 @@ namespace Bratara
             if (instance.IsLoaded())
             {
                 m_ActionOfRewarded = _callback;
+                instance.OnAdRewarded -= this.OnAdRewarded;
                 instance.OnAdRewarded += this.OnAdRewarded;
                 instance.Show();
             }

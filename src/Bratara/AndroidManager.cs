@@ -53,7 +53,7 @@ namespace Bratara
 				this.m_Action = _callback;
 				this.m_JavaObject.Call("checkMetapsPermission");
 			}
-			catch (Exception) {}
+			catch (Exception) { _callback(false); }
 		}
 
 		public void CheckAdPopCornPermission(Action<bool> _callback)
@@ -63,7 +63,7 @@ namespace Bratara
 				this.m_Action = _callback;
 				this.m_JavaObject.Call("checkAdPopCornPermission");
 			}
-			catch (Exception) {}
+			catch (Exception) { _callback(false); }
 		}
 
 		public void AuthenticateFacebook(Action<bool> _callback)
@@ -73,7 +73,7 @@ namespace Bratara
 				this.m_Action = _callback;
 				this.m_JavaObject.Call("SignInWithFacebook");
 			}
-			catch (Exception) {}
+			catch (Exception) { _callback(false); }
 		}
 
 		public void OnMeTapsPermission(string _result)

@@ -77,7 +77,7 @@ namespace Bratara
 
 					if (!string.IsNullOrEmpty (async.webRequest.error))
 					{
-						m_ResultCallback (true, string.Empty, null);
+						m_ResultCallback (true, m_sBundleName, null);
 						break;
 					}
 

@@ -39,8 +39,9 @@ namespace Bratara
 				m_bCheck = true;
 				return;
 			}
-			m_Action.Invoke();
+			Action action = m_Action;
 			m_Action = null;
+			action.Invoke();
 		}
 
 		/// <summary>

@@ -14,12 +14,10 @@ namespace Bratara
         //! @brief Excute Packet
         public override void Execute(Action _callback)
         {
-            // task.Result is read before the fault is checked. A failed read throws here, and then
-            // neither the result nor _callback runs, so the queue clears it only through the
-            // timeout.
+            // A failed or cancelled read has no result; it goes to the failure callback.
             m_DatabaseRef.GetValueAsync().ContinueWith(task =>
             {
-                ExecuteResultCallback(task, task.Result.GetRawJsonValue());
+                ExecuteResultCallback(task, (task.IsFaulted || task.IsCanceled) ? null : task.Result.GetRawJsonValue());
                 _callback();
             });
         }

@@ -6,6 +6,7 @@ namespace Bratara
     using System.Threading.Tasks;
     using UnityEngine;
     using UnityEngine.Purchasing;
+    using Firebase.Extensions;
     using GooglePlayGames;
     using GooglePlayGames.BasicApi;
 
@@ -181,16 +182,20 @@ namespace Bratara
 
             m_fExecuteTime = Time.realtimeSinceStartup;
             // The packet stays at the head of the queue until it completes or times out.
-            // RemovePacket then dequeues it, so the next packet cannot start early.
-            m_QueueOfPacket.Peek().Execute(delegate ()
+            // RemovePacket then dequeues it, so the next packet cannot start early. A completion
+            // that comes after its timeout finds the packet gone and removes nothing.
+            FBBasedPacket packet = m_QueueOfPacket.Peek();
+            packet.Execute(delegate ()
             {
-                RemovePacket(false);
+                if (m_QueueOfPacket.Count > 0 && m_QueueOfPacket.Peek() == packet)
+                {
+                    RemovePacket(false);
+                }
             });
         }
 
         /// <summary>
-        /// This always removes the head of the queue. If the packet's own completion arrives after
-        /// a timeout has already removed it, the next packet is dequeued instead.
+        /// This always removes the head of the queue.
         /// </summary>
         private void RemovePacket(bool _timeOut)
         {
@@ -242,7 +247,7 @@ namespace Bratara
                 return;
             }
 
-            Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(task =>
+            Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWithOnMainThread(task =>
             {
                 if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
                 {
@@ -280,8 +285,14 @@ namespace Bratara
                 ExecuteConnectedDBCallback(true);
                 Firebase.Auth.FirebaseAuth auth = Firebase.Auth.FirebaseAuth.DefaultInstance;
                 Firebase.Auth.Credential credential = Firebase.Auth.FacebookAuthProvider.GetCredential(_token);
-                auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+                auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
                 {
+                    if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+                    {
+                        _callback.Invoke(false);
+                        return;
+                    }
+
                     PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
                     _callback.Invoke(true);
                 });
@@ -310,8 +321,14 @@ namespace Bratara
                 TwitterKit.Unity.TwitterSession session = H5Twitter.Instance.GetSession();
                 Firebase.Auth.FirebaseAuth auth = Firebase.Auth.FirebaseAuth.DefaultInstance;
                 Firebase.Auth.Credential credential = Firebase.Auth.TwitterAuthProvider.GetCredential(session.authToken.token, session.authToken.secret);
-                auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+                auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
                 {
+                    if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+                    {
+                        _callback.Invoke(false);
+                        return;
+                    }
+
                     PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
                     _callback.Invoke(true);
                 });
@@ -352,8 +369,14 @@ namespace Bratara
                     {
                         Firebase.Auth.FirebaseAuth auth = Firebase.Auth.FirebaseAuth.DefaultInstance;
                         Firebase.Auth.Credential credential = Firebase.Auth.GoogleAuthProvider.GetCredential(_token, null);
-                        auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+                        auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
                         {
+                            if (string.IsNullOrEmpty(GetErrorMessage(task)) == false)
+                            {
+                                _callback.Invoke(false);
+                                return;
+                            }
+
                             PlayerPrefs.SetString(kUUID_KEY, task.Result.UserId);
                             _callback.Invoke(true);
                         });
@@ -472,8 +495,8 @@ namespace Bratara
                 return string.Empty;
             }
             // This is reached only for faulted or cancelled tasks. A cancelled task has no
-            // Exception, so this would throw in that case.
-            return _task.Exception.Message.ToString();
+            // Exception.
+            return (_task.IsCanceled ? "Canceled" : _task.Exception.Message.ToString());
         }
 
         public int GetRemainPacketCount()

@@ -24,6 +24,7 @@ namespace Bratara
 		private void Awake()
 		{
 			m_vPrevPosition = m_ScrollView.localPosition;
+			m_BoxCollider.center = m_vFixedPosition - m_vPrevPosition;
 		}
 
 		private void Update()

@@ -44,13 +44,13 @@ namespace Bratara
 		{
 			if (!hasFocus)
 			{
-				m_fPauseTime = Time.realtimeSinceStartup;
+				m_fPauseTime = Time.realtimeSinceStartup - m_fTick;
 			}
-			else
+			else if (m_fPauseTime != 0.0f)
 			{
-				// Adds the time spent out of focus, so the tick keeps counting real time through a
-				// pause rather than only the unpaused frame deltas.
-				m_fTick += Time.realtimeSinceStartup - m_fPauseTime;
+				// Goes on from the tick at the loss of focus by the real time spent out of focus, so
+				// a pause counts as real time whether or not frames ran meanwhile.
+				m_fTick = Time.realtimeSinceStartup - m_fPauseTime;
 			}
 
 			if (m_EventOfApplicationFocus == null)

@@ -162,7 +162,12 @@ namespace Bratara
 		/// <param name="_buf">파일 내용</param>
 		private	void	ResBundleDataWidthAmazonS3(string _error, byte[] _buf)
 		{
-			// _error is not checked here. The buffer is decoded as UTF-8 JSON.
+			if(string.IsNullOrEmpty(_error) == false)
+			{
+				ResError();
+				return;
+			}
+
 			string m_sJson			=	Encoding.UTF8.GetString(_buf);
 			m_BundleData			=	ASSET_BUNDLE_DATA.ParseTo(m_sJson);
 

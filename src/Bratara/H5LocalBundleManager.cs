@@ -101,9 +101,8 @@ namespace Bratara
 					if (m_Async.isDone)
 					{
 						var m_assetBundle =	DownloadHandlerAssetBundle.GetContent(m_Request);
-						// The bundle is passed even when it is null; a failure seen only after
-						// completion is not reported as an error.
-						_callback.Invoke(false, _bundleName, m_assetBundle);
+						// A request that failed leaves no bundle; that is reported as an error.
+						_callback.Invoke(m_assetBundle == null, _bundleName, m_assetBundle);
 						InvokeProgress(m_Async.progress);
 						break;
 					}
@@ -111,9 +110,7 @@ namespace Bratara
 					{
 						if(string.IsNullOrEmpty(m_Async.webRequest.error) == false)
 						{
-							// The bundle name is empty on error, so the receiver cannot tell which
-							// bundle failed.
-							_callback.Invoke(true, string.Empty, null);
+							_callback.Invoke(true, _bundleName, null);
 							break;
 						}
 
@@ -230,7 +227,10 @@ namespace Bratara
 		public void ReqBundleDownload(Enum _enum, Action _callback)
 		{
 			if (m_ListOfDownloadData.Count == 0)
+			{
+				_callback();
 				return;
+			}
 
 			LOCAL_BUNDLE_DATA m_Data =	m_ListOfDownloadData.Find((foundData) =>
             {
@@ -239,8 +239,7 @@ namespace Bratara
 					return true;
 				return false;
 			});
-			// If that bundle is not pending, the callback still runs at once; if the list is
-			// empty, it never runs.
+			// If that bundle is not pending, the callback still runs at once.
 			if(m_Data == null)
             {
 				_callback();

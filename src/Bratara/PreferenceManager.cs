@@ -68,7 +68,7 @@ namespace Bratara
 				_t = null;
 			}
 
-			if (_type == EncryptManager.kTYPE.Base64)
+			else if (_type == EncryptManager.kTYPE.Base64)
 				_jSon = SingletonObject<EncryptManager>.Instance.DecryptBase64(_jSon);
 
 			return JsonUtility.FromJson<T>(_jSon);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Bratara;
 using Xunit;
@@ -20,6 +21,42 @@ public class BootTests
 		Player.Invoke (() => Scene.Build ());
 		Assert.True (Device.Until (() => Device.Button ("m_BtnGuestLogin"), 30f));
 		Assert.Null (Device.Find<UIPopup> ());
+	}
+
+	[Fact]
+	public void AReviewBuildLoadsTheBundlesOfItsStreamingAssets ()
+	{
+		string dir = Path.Combine (Path.GetTempPath (), "game-test-streaming-" + Guid.NewGuid ().ToString ("N"));
+		Directory.CreateDirectory (dir);
+		Device.Db ("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", Constants.kVERSION_CODE.ToString ());
+		try
+		{
+			GameServer.BundleHost bundles = new GameServer.BundleHost ();
+			foreach (string name in new[] { "BundleData.json", "Android", "atlas", "scripts", "sound", "textures" })
+			{
+				File.WriteAllBytes (Path.Combine (dir, name), bundles.GetFile (name));
+			}
+			Environment.SetEnvironmentVariable ("GAME_STREAMING_DIR", dir);
+			Device.Start ();
+			Assert.True (Device.Until (() => Device.Button ("m_BtnGuestLogin"), 30f));
+
+			// Only the scripts left the cache: the other three requests report back at once.
+			Directory.Delete (Path.Combine (Application.persistentDataPath, "UnityCache", "scripts"), true);
+			Device.Start (true);
+			Assert.True (Device.Until (() => Device.Button ("m_BtnGuestLogin"), 30f));
+
+			// No manifest, neither a file nor cached: an error, and the check starts over.
+			File.Delete (Path.Combine (dir, "Android"));
+			Directory.Delete (Path.Combine (Application.persistentDataPath, "UnityCache"), true);
+			Device.Start (true);
+			Device.Until (() => false, 3f);
+			Assert.DoesNotContain ("Exception", Device.Log);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable ("GAME_STREAMING_DIR", null);
+			Device.Db ("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", "0");
+		}
 	}
 
 	// Boots a new device with that node of the server's PLATFORM_DATA/ANDROID set, restored after;
