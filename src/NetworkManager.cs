@@ -104,7 +104,7 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
 
     private void SetItem(int _itemCode, int _qty)
     {
-        if (_itemCode == 0 || _qty == 0)
+        if (_itemCode == 0)
             return;
 
         var totalQty = DataManager.Instance.GetItemCount(_itemCode);
@@ -317,6 +317,8 @@ public class NetworkManager : Bratara.SingletonObject<NetworkManager>
 
             DataManager.Instance.AddFinishedEpisode(_episodeIndex);
             DataManager.Instance.SetLastEpisodeIndex(nextEpisodeIndex);
+            DataManager.Instance.GetGameData().CRITICAL_LIST.Clear();
+            DataManager.Instance.GetGameData().NICK = null;
             var enumValues = Enum.GetValues(typeof(kCHAR_CODE));
             for (int i = enumValues.Length, ii = 0; ii < i; ++ii)
             {

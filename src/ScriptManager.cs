@@ -517,6 +517,11 @@ public sealed class ScriptManager : SingletonGameObject<ScriptManager>
             }
         }
 
+        if (directionSeq == null)
+        {
+            return false;
+        }
+
         // 지문 파일 불러오기 
         m_DicEpisode.Clear();
         string path = "Scripts/" + directionSeq.DIRECTION_FILE + ".json";

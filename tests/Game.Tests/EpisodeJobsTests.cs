@@ -317,7 +317,7 @@ public class EpisodeJobsTests
 	[Fact]
 	public void TheThirdEndingOpensTheTrueEndingWhichPlaysFromTheLobby ()
 	{
-		Returning ("\"LAST_EPISODE_INDEX\":10,\"ENDING_LIST\":[12,13],\"ITEM_LIST/103\":30");
+		Returning ("\"LAST_EPISODE_INDEX\":10,\"ENDING_LIST\":[12,13],\"ITEM_LIST/103\":30,\"NICK\":\"Alex\",\"CRITICAL_LIST\":[4]");
 		Device.Do ("click UILobby OnBtnEpisode");
 		Device.Do ("click UIEndingSelector OnBtnJK");
 		Assert.True (Read (() => Shown<UIFinishedEnding> ()));
@@ -327,6 +327,9 @@ public class EpisodeJobsTests
 		Assert.True (Device.Until (() => Shown<UILobby> ()));
 		Assert.Equal (1, (int) User ("TRUE_ENDING"));
 		Assert.Equal (0, (int) User ("COMPLETE_TRUE_ENDING"));
+		Assert.Equal (5, Device.Do ("screen").Split ('\n').Count (_l => _l.Contains ("m_SpriteGauge: fill 0 ")));
+		Assert.Empty (DataManager.Instance.GetGameData ().CRITICAL_LIST);
+		Assert.Null (DataManager.Instance.GetGameData ().NICK);
 
 		Device.Do ("click UILobby OnBtnEpisode");
 		ReadTo ("Years later, everyone meets again on the rooftop.");
