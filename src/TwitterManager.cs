@@ -492,9 +492,6 @@ public sealed class UIAsset : H5Layer {
 
     // 힌트 구매 등 UIShop을 호출했을 때
     private void OnBtnShop(UIShop.kNOTIFY _noti) {
-		// OnBtnBuy* also plays the touch sound, so taps that come through them play it twice.
-		SingletonGameObject<SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch_01, false);
-
         // The depth is set before the shop is notified so the shop never draws over the bar.
         UpdateDepthForShop();
 		SingletonGameObject<GameManager>.Instance.Notify<UIShop>(_noti);

@@ -72,9 +72,8 @@ public sealed class UICostumePopup : Bratara.H5Layer
     {
         Bratara.SingletonGameObject<Bratara.SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch_01);
 
-        // The ruby check runs before the ownership check, so even equipping an owned costume stops
-        // here when the balance is below PRICE.
-        if (!Bratara.SingletonObject<DataManager>.Instance.HasRuby(m_Data.PRICE))
+        // Only a costume not owned yet needs the ruby for its PRICE; an owned one equips freely.
+        if (!Bratara.SingletonObject<DataManager>.Instance.HasItem(m_Data.CODE) && !Bratara.SingletonObject<DataManager>.Instance.HasRuby(m_Data.PRICE))
             return;
 
         if (Bratara.SingletonObject<DataManager>.Instance.HasItem(m_Data.CODE))

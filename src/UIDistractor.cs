@@ -99,6 +99,7 @@ public sealed class UIDistractor : H5Layer
     public void UpdateUI(List<SELECT_DATA> _list)
     {
         m_RootOfTimeAttack.SetActive(false);
+        m_fRemainTimeAttackSec = 0.0f;
         
         bool _bExistSkip = false;
         for(int i = _list.Count, j = 0; j < i; j++)

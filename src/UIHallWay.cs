@@ -216,7 +216,7 @@ public sealed class UIHallWay : H5Layer
         }
         else
         {
-            m_LabelOfButton.text = SingletonGameObject<TextManager>.Instance.GetText(600001);
+            m_LabelOfButton.text = SingletonGameObject<TextManager>.Instance.GetText(600119);
 
             m_bAdViewable = true;
         }

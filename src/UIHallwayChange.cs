@@ -85,10 +85,15 @@ public sealed class UIHallwayChange : H5Layer
         if (hallwayData.AD_DT != 0)
         {
             double diffSec = SingletonObject<UtilManager>.Instance.GetDifferentSec(now, hallwayData.AD_DT);
-            // A non-positive difference leaves m_fRemainTime at its previous value.
+            // A non-positive difference (the same second, or a device clock behind the server's)
+            // counts as no time passed, so the whole delay remains.
             if (diffSec > 0)
             {
                 m_fRemainTime = maxAdLimitSec - (int)diffSec;
+            }
+            else
+            {
+                m_fRemainTime = maxAdLimitSec;
             }
         }
         else

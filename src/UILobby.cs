@@ -83,6 +83,7 @@ public sealed class UILobby : H5Layer
     #region Basic
     public override void DisposeObject ()
     {
+        SingletonGameObject<GameManager>.Instance.Pop<UILobbyCharacter>();
         SingletonGameObject<GameManager>.Instance.Pop<UIWardrobe>();
     }
 

@@ -58,9 +58,9 @@ public sealed class UIMail : H5Layer
 			m_List.Add(eSlot);
 		}
 		
-		// Resetting the scroll before repositioning starts the list back at the top.
-		m_ScrollView.ResetPosition();
+		// Repositioning before resetting the scroll starts the list back at the top.
 		m_Grid.Reposition();
+		m_ScrollView.ResetPosition();
 	}
 	/// <summary>
 	/// Notify<see cref="UIMail.kNOTIFY"/>

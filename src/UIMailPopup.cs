@@ -281,13 +281,13 @@ public sealed class UIMailPopup : H5Layer
         ///////////////////////////////////////////////
         // 복도 퍼즐
         ///////////////////////////////////////////////
+        List<ITEM_DATA> rndGiftList = new List<ITEM_DATA>();
         data = this.m_MailData.REWARD.Find(delegate (ITEM_DATA foundData)
         {
             return foundData.ITEM_CODE == 9110;
         });
         if (data != null)
         {
-            List<ITEM_DATA> rndGiftList = new List<ITEM_DATA>();
             int count = data.QTY;
             for (int i = 0; i < count; ++i)
             {
@@ -301,13 +301,17 @@ public sealed class UIMailPopup : H5Layer
                 rndGiftList.Add(itemData);
             }
 
-            ReqObtainMail(rewardList, () => 
+            // A hallway gift in the same mail is rolled below and claimed in the same request.
+            if (!this.m_MailData.REWARD.Exists(delegate (ITEM_DATA foundData) { return foundData.ITEM_CODE == 9111; }))
             {
-                SingletonGameObject<GameManager>.Instance.Push<UIHallwayReward>(Constants.kPREFAB_UI_HALL_WAY_REWARD);
-                UIHallwayReward objReward = SingletonGameObject<GameManager>.Instance.GetObject<UIHallwayReward>();
-                objReward.UpdateUI(rndGiftList);
-            });
-            yield break;
+                ReqObtainMail(rewardList, () => 
+                {
+                    SingletonGameObject<GameManager>.Instance.Push<UIHallwayReward>(Constants.kPREFAB_UI_HALL_WAY_REWARD);
+                    UIHallwayReward objReward = SingletonGameObject<GameManager>.Instance.GetObject<UIHallwayReward>();
+                    objReward.UpdateUI(rndGiftList);
+                });
+                yield break;
+            }
 
         }
 
@@ -320,7 +324,6 @@ public sealed class UIMailPopup : H5Layer
         });
         if (data != null)
         {
-            List<ITEM_DATA> rndGiftList = new List<ITEM_DATA>();
             int count = data.QTY;
             for (int i = 0; i < count; ++i)
             {

@@ -35,7 +35,7 @@ public sealed class UIMonologue : H5Layer
 	{
 		int nCharCount	= m_arrStringChar.Length;
 		// Looks for an NGUI colour tag such as "[ff8800]". The six characters after '[' must be
-		// hex digits, and the check also lets 0x3A and 0x3B (':' and ';') through.
+		// hex digits.
 		int nStartIndex	= m_nTypingPos + 1;
 		int nEndIndex	= nStartIndex + 6;
 
@@ -48,7 +48,7 @@ public sealed class UIMonologue : H5Layer
 			char eChar	= m_arrStringChar[n];
 			var eValue	= (int)eChar;
 			
-			if(0x30 <= eValue && eValue <= 0x3B){
+			if(0x30 <= eValue && eValue <= 0x39){
 				continue;
 			}
 			
@@ -63,9 +63,9 @@ public sealed class UIMonologue : H5Layer
 			return m_nTypingPos;
 		}
 		
-		// A match gives the index just past the tag. For "[ff8800]" starting at 0 the end index is
-		// 7 and the method returns 8.
-		return nEndIndex + 1;
+		// A match gives the index of the tag's last character. For "[ff8800]" starting at 0 the
+		// method returns 7.
+		return nEndIndex;
 	}
 	/// <summary>
 	/// bbCode닫기심볼을검사
@@ -89,7 +89,7 @@ public sealed class UIMonologue : H5Layer
 			return m_nTypingPos;
 		}
 		
-		return ++n;
+		return n;
 	}
 	/// <summary>
 	/// 해당위치로포커스를이동

@@ -83,7 +83,7 @@ public class UINotice : H5Layer
         {
             UINoticeSlot slot = this.m_ListSlot[i];
             int textureHeight = slot.GetTextureHeight();
-            if (textureHeight == 0) break;
+            if (textureHeight == 0) continue;
 
             for (int j = i + 1; j < count; j++)
             {

@@ -41,9 +41,8 @@ public sealed class UIPreferenceDegreeEffect : H5Layer
         if(m_Particle.isPlaying == true)
         {
             m_fRemainEffectTime -= Time.deltaTime;
-            // Once time runs out the gauge keeps its last lerped value rather than snapping to the
-            // target.
-            if(m_fRemainEffectTime < 0.0f) return;
+            // Once time runs out the gauge holds the target until the particles stop.
+            if(m_fRemainEffectTime < 0.0f) m_fRemainEffectTime = 0.0f;
 
             // Progress 0 to 1; e.g. duration 2 s with 0.5 s left gives 0.75 of the way to the
             // target.

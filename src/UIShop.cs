@@ -79,8 +79,8 @@ public sealed class UIShop : H5Layer
     {
         switch (_value.Parse<kNOTIFY>())
         {
-            case kNOTIFY.ShowItemTab: this.OnBtnItemTab(); break;
-            case kNOTIFY.ShowRubyTab: this.OnBtnRubyTab(); break;
+            case kNOTIFY.ShowItemTab: this.UpdateSlot(kTAB.ItemAndPackacge); break;
+            case kNOTIFY.ShowRubyTab: this.UpdateSlot(kTAB.Ruby); break;
             case kNOTIFY.RefreshProduct: this.UpdateSlot(m_Tab, true); break;
             // The social cases return early, so a like or follow press neither shows the shop nor
             // hides the banner.

@@ -20,10 +20,9 @@ public sealed class UISubTitlePopup : UIBasedPopup
 
     public override void OnEscapeEvent()
     {
-        Bratara.SingletonGameObject<Bratara.SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch_02);
-
         if (m_bHideOnly)
         {
+            Bratara.SingletonGameObject<Bratara.SoundManager>.Instance.PlayEffect(kSOUND_EFFECT.Touch_02);
             Hide();
         }
         else

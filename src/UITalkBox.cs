@@ -401,8 +401,8 @@ public sealed class UITalkBox : Bratara.H5Layer
 
     /// <summary>
     /// Returns m_nTypingPos when the six characters after '[' are not all hex digits. For
-    /// "[ff0000]" at position 0, the end index is 7 and it returns 8, so MoveToIndex copies indices
-    /// 0 to 8: the tag plus the next character.
+    /// "[ff0000]" at position 0, the end index is 7 and it returns 7, so MoveToIndex copies indices
+    /// 0 to 7: the tag alone.
     /// </summary>
     private int CheckBBCodeOpenSymbol()
     {
@@ -418,7 +418,7 @@ public sealed class UITalkBox : Bratara.H5Layer
             char cChar = m_arrStringChar[i];
             int asckCode = cChar;
 
-            if (48 <= asckCode && asckCode <= 59)
+            if (48 <= asckCode && asckCode <= 57)
                 continue;
 
             if (65 <= asckCode && asckCode <= 70)
@@ -430,11 +430,11 @@ public sealed class UITalkBox : Bratara.H5Layer
             return m_nTypingPos;
         }
 
-        return nCheckEndIndex + 1;
+        return nCheckEndIndex;
     }
     /// <summary>
-    /// Matches "[-]". For this at position p it returns p + 3. When '-' is the last character, it
-    /// returns p + 2.
+    /// Matches "[-]". For this at position p it returns p + 2, the index of its ']'. When '-' is the
+    /// last character, it returns p + 2 as well.
     /// </summary>
     private int CheckBBCodeCloseSymbol()
     {
@@ -448,7 +448,7 @@ public sealed class UITalkBox : Bratara.H5Layer
             if (++nCheckIndex < nLength && !m_arrStringChar[nCheckIndex].Equals(']'))
                 return m_nTypingPos;
 
-            return ++nCheckIndex;
+            return nCheckIndex;
         }
 
         return m_nTypingPos;

@@ -165,7 +165,7 @@ public class LobbyJobsTests
 	[Fact]
 	public void MailRewardsAreClaimedBoxesRolledAndRemovedMailLeavesTheList ()
 	{
-		string[] rewards = { "{\"ITEM_CODE\":9112,\"QTY\":1},{\"ITEM_CODE\":5001,\"QTY\":5}", "{\"ITEM_CODE\":9110,\"QTY\":11}", "{\"ITEM_CODE\":9111,\"QTY\":1}", "" };
+		string[] rewards = { "{\"ITEM_CODE\":9112,\"QTY\":1},{\"ITEM_CODE\":5001,\"QTY\":5}", "{\"ITEM_CODE\":9110,\"QTY\":11}", "{\"ITEM_CODE\":9111,\"QTY\":1},{\"ITEM_CODE\":9110,\"QTY\":1}", "" };
 		string uid = Device.Lobby ("{\"LAST_EPISODE_INDEX\":1,\"ATTENDANCE_DT\":" + Now () + ",\"ITEM_LIST/5001\":10" + string.Concat (Enumerable.Range (9100, 10).Select (_code => ",\"ITEM_LIST/" + _code + "\":1"))
 			+ string.Concat (rewards.Select ((_r, _i) => ",\"MAIL/100" + _i + "\":{\"MAIL_ID\":\"100" + _i + "\",\"TITLE\":\"T" + _i + "\",\"MESSAGE\":\"M\",\"REWARD\":[" + _r + "]}")) + "}");
 		string mail = "USERS/" + uid + "/MAIL/";
@@ -195,10 +195,13 @@ public class LobbyJobsTests
 		Do<UIHallwayReward> ("click UIHallwayReward OnBtn", false);
 		Assert.Equal (21, Item (uid, Enumerable.Range (9100, 10).ToArray ()));
 		Do<UIMailPopup> ("key escape", false);
+		// A gift box with a puzzle box: both rolled and shown.
 		Do<UIMailPopup> ("click UIMailSlot#2 OnBtnShow");
 		Do<UIHallwayReward> ("click UIMailPopup OnBtnConfirm");
 		Assert.Equal (2, Item (uid, 8001, 8201, 8202, 8203, 8204, 8205));
+		Assert.Equal (22, Item (uid, Enumerable.Range (9100, 10).ToArray ()));
 		Device.Do ("click UIHallwayReward OnBtn");
+		Do<UIHallwayReward> ("click UIHallwayReward OnBtn", false);
 		Do<UIMailPopup> ("key escape", false);
 
 		// Nothing to claim: confirm deletes it. Deleted on the server: the slot goes away live.

@@ -125,6 +125,11 @@ public class ShopJobsTests
 
 		Device.Do ("click UIWardrobeSlot#0 OnBtnEquip");
 		Assert.True (Device.Until (() => Device.Find<UILobbyCharacter> ().GetComponentsInChildren<UISprite> (false).Any (_s => _s.spriteName == "1003")));
+
+		// Worn again from its popup, the ruby spent: an owned costume needs none.
+		Device.Do ("click UIWardrobeSlot#1 OnBtnBuy");
+		Device.Do ("click UICostumePopup OnBtn");
+		Assert.True (Device.Until (() => Device.Find<UILobbyCharacter> ().GetComponentsInChildren<UISprite> (false).Any (_s => _s.spriteName == "1004")));
 	}
 	[Fact]
 	public void TheDiaryShowsLockedTilesSharesAnIllustrationAndReplaysItWithTheAds ()

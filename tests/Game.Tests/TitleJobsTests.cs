@@ -31,7 +31,13 @@ public class TitleJobsTests
 	[Fact]
 	public void AGuestSignsInSeesTheNoticesAndTheStartButton ()
 	{
+		// Four notices, the second's image missing: the ones after it still stack below.
+		System.Text.Json.Nodes.JsonNode notices = Device.Db ("SERVER_DATA/NOTICE");
+		string notice = notices[0].ToJsonString ();
+		Device.Db ("SERVER_DATA/NOTICE", "[" + notice + "," + notice.Replace ("notice_01", "notice_00") + "," + notice + "," + notice + "]");
 		SignIn ();
+		Device.Db ("SERVER_DATA/NOTICE", notices.ToJsonString ());
+		Assert.True (Device.Until (() => string.Join ("|", Device.Find<UINotice> ().GetComponentsInChildren<UINoticeSlot> (false).Select (_s => _s.transform.localPosition.y)) == "0|-240|-240|-480", 5f));
 		Assert.NotEmpty (Uid ());
 		Assert.False (Device.Button ("m_BtnGuestLogin"));
 		Device.Do ("click UINoticeSlot OnBtn");
