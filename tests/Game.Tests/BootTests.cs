@@ -28,7 +28,9 @@ public class BootTests
 	{
 		string dir = Path.Combine (Path.GetTempPath (), "game-test-streaming-" + Guid.NewGuid ().ToString ("N"));
 		Directory.CreateDirectory (dir);
-		Device.Db ("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", Constants.kVERSION_CODE.ToString ());
+		string path = "SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION";
+		string old = Device.Db (path).ToJsonString ();
+		Device.Db (path, Constants.kVERSION_CODE.ToString ());
 		try
 		{
 			GameServer.BundleHost bundles = new GameServer.BundleHost ();
@@ -55,7 +57,7 @@ public class BootTests
 		finally
 		{
 			Environment.SetEnvironmentVariable ("GAME_STREAMING_DIR", null);
-			Device.Db ("SERVER_DATA/PLATFORM_DATA/ANDROID/REVIEW_VERSION", "0");
+			Device.Db (path, old);
 		}
 	}
 
